@@ -1,0 +1,12 @@
+using ARGENTA_Utilities.Config;
+using SELMETRA.FWCS;
+using SELMETRA.ARGI.FC;
+using System.Windows.Forms;
+using SELMETRA.ARGI;
+namespace CYRETRO.DeviceConfig
+{
+    /// <summary>
+    /// Signature for notifications that carry a device's ID, name and status as plain strings.
+    /// </summary>
+    public delegate void DeviceDataChangedEventHandler(string deviceID, string deviceName, string deviceStatus);
+}//namespace ARGENTA.DeviceConfig

@@ -1,0 +1,6 @@
+using SELMETRA.Cyretro;
+using ARGENTA_Utilities.Config;
+
+namespace SELMETRA.FWCS
+{
+}
