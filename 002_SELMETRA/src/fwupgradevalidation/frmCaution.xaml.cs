@@ -51,7 +51,7 @@ namespace fwupgradevalidation
         {
             // Cancel is the only path that sets this flag; OK and the window's own close leave it
             // untouched, so callers must read it rather than treat closing as consent.
-            AgrentaConstants.UpgradeCancel = true;
+            MivatecConstants.UpgradeCancel = true;
             Close();
         }
     }

@@ -1,8 +1,6 @@
 using ARGENTA_Utilities.Config;
 using SELMETRA.FWCS;
-using SELMETRA.ARGI.FC;
 using System.Windows.Forms;
-using SELMETRA.ARGI;
 namespace CYRETRO.DeviceConfig
 {
     /// <summary>

@@ -1302,16 +1302,16 @@ namespace CYRETRO.DeviceConfig
                     return;
 
 
-                if (AgrentaConstants.UpgradeFolderPath.Length == 0)
+                if (MivatecConstants.UpgradeFolderPath.Length == 0)
                 {
-                    AgrentaConstants.UpgradeFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                    MivatecConstants.UpgradeFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 }
                 // The call is repeated with false after confirmation to carry out the release. The
                 // count from this call is not checked.
                 DevicealiveCount = parentForm.ExecuteDeviceDropCommand(_DeviceID, false);
 
                 Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
-                dlg.InitialDirectory = AgrentaConstants.UpgradeFolderPath;
+                dlg.InitialDirectory = MivatecConstants.UpgradeFolderPath;
 
                 dlg.DefaultExt = ".hex";
                 dlg.DefaultExt = ".hex";
@@ -1321,7 +1321,7 @@ namespace CYRETRO.DeviceConfig
                 {
                     HexFileName = dlg.FileName;
 
-                    AgrentaConstants.UpgradeFolderPath = Path.GetDirectoryName(HexFileName);
+                    MivatecConstants.UpgradeFolderPath = Path.GetDirectoryName(HexFileName);
                     string fileExe = Path.GetExtension(HexFileName);
                     // The extension picks the path. .f3u is a package that runs through the
                     // validation dialogs, while .rhex and .hex are sent raw with no checks.
@@ -1349,7 +1349,7 @@ namespace CYRETRO.DeviceConfig
 
                     // Reset before the dialogs, because each of them reports a user cancel through
                     // this shared flag.
-                    AgrentaConstants.UpgradeCancel = false;
+                    MivatecConstants.UpgradeCancel = false;
                     if (UpgradeUsingHexORf3u == 0) 
                     {
                         bool isValidUpgrade = UpgradeFirmware();
@@ -1422,7 +1422,7 @@ namespace CYRETRO.DeviceConfig
             frmcaution.ShowDialog();
 
             
-            if (AgrentaConstants.UpgradeCancel)
+            if (MivatecConstants.UpgradeCancel)
                 return false;
 
             // The extra warning appears only for main firmware on modules other than type 0.
@@ -1432,7 +1432,7 @@ namespace CYRETRO.DeviceConfig
                 frmwarn.Owner = this;
                 frmwarn.ShowDialog();
 
-                if (AgrentaConstants.UpgradeCancel)
+                if (MivatecConstants.UpgradeCancel)
                     return false;
             }
 
@@ -1440,7 +1440,7 @@ namespace CYRETRO.DeviceConfig
             frmlicenseAgreement.Owner = this;
             frmlicenseAgreement.ShowDialog();
 
-            if (AgrentaConstants.UpgradeCancel)
+            if (MivatecConstants.UpgradeCancel)
                 return false;
 
           
@@ -1448,8 +1448,8 @@ namespace CYRETRO.DeviceConfig
             string SelmetraDevices = "SELMETRA Unknown";
             // The device's model name comes from the module type, with a fallback when the index
             // is outside the list. Only main firmware is matched against the package model.
-            if (iModelType < AgrentaConstants.DEVICELIST.Count())
-                SelmetraDevices = AgrentaConstants.DEVICELIST[iModelType];
+            if (iModelType < MivatecConstants.DEVICELIST.Count())
+                SelmetraDevices = MivatecConstants.DEVICELIST[iModelType];
 
             if ((UpgradeFileType == 2) && (isValidModule(SelmetraDevices) ==  false))
             {
@@ -1486,7 +1486,7 @@ namespace CYRETRO.DeviceConfig
             frmCaution.Owner = this;
             frmCaution.ShowDialog();
 
-            if (AgrentaConstants.UpgradeCancel)
+            if (MivatecConstants.UpgradeCancel)
                 return false;
             return true;
 

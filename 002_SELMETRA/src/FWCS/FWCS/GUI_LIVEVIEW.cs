@@ -468,7 +468,7 @@ namespace FWCS.FWCS
 
                     // Outside simulate mode both icons start hidden. SetLiveData shows them only
                     // when a reading reports them.
-                    if (!AgrentaConstants.SimulateMode)
+                    if (!MivatecConstants.SimulateMode)
                     {
                         Inrush.Hide();
                         HighVoltage.Hide();

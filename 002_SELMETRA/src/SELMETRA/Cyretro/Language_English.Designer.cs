@@ -26,7 +26,7 @@ namespace SELMETRA.Cyretro {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("SELMETRA.Argenta.Language_English", typeof(Language_English).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("SELMETRA.Cyretro.Language_English", typeof(Language_English).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

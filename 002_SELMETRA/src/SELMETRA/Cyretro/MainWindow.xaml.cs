@@ -1,4 +1,5 @@
 using System;
+using ARGENTA_Utilities.Config;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -988,7 +989,7 @@ namespace SELMETRA.Cyretro
                     {
                         ddata.status = "Not Supported";
                     }
-                    else if (dev.deviceStatus.Loggingstate == LoggingState.StandBy)
+                    else if (dev.deviceStatus.Loggingstate == LoggingState.Idle)
                     {
                         ddata.status = "Standby";
                     }

@@ -1,8 +1,6 @@
 using ARGENTA_Utilities.Config;
 using SELMETRA.FWCS;
 using System;
-using SELMETRA.ARGI;
-using SELMETRA.ARGI.FC;
 namespace SELMETRA.FWCS
 {
     public enum FirmwareEnum

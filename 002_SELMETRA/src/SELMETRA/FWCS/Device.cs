@@ -39,7 +39,7 @@ namespace SELMETRA.FWCS
         public bool FileName(string FileName, ref string msg,bool generateRawData)
         {
             _FileName = FileName;
-            return fileOperation.SetFileName(_FileName, Source_Code.Control_SPCL.AgrentaConstants.downLoadFolderPath, _deviceSerialNo + ","+_firmwareVersion+","+_deviceName, ref msg,generateRawData);
+            return fileOperation.SetFileName(_FileName, MivatecConstants.downLoadFolderPath, _deviceSerialNo + ","+_firmwareVersion+","+_deviceName, ref msg,generateRawData);
         }
 
 	 public string Name

@@ -1,4 +1,5 @@
 using System;
+using ARGENTA_Utilities.Config;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Collections;
