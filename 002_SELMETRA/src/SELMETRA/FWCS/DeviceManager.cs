@@ -1249,9 +1249,7 @@ namespace SELMETRA.FWCS
             devid = Convert.ToInt32(deviceid);
             string cmd = "rfsus" + devid.ToString() + "," + hexDeviceName + DeviceCommand.CR;
             CR_ResponseFlag = ResponseStatus.RESPONSE_PENDING;
-            // This method marks setLogModeStatus as pending but the next wait polls
-            // setLogSettingsStatus, which still holds whatever the last command left in it.
-            setLogModeStatus = ResponseStatus.RESPONSE_PENDING;
+            setLogSettingsStatus = ResponseStatus.RESPONSE_PENDING;
             ExecuteDeviceCommand(cmd);
             WaitForMS(160);
             DateTime prvTime = DateTime.Now;
