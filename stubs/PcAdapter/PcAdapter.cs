@@ -178,7 +178,12 @@ namespace PcAdapterStandIn
 
         private void Send(string reply)
         {
-            byte[] bytes = Encoding.ASCII.GetBytes(reply + DeviceCommand.CR);
+            Write(reply + DeviceCommand.CR);
+        }
+
+        private void Write(string text)
+        {
+            byte[] bytes = Encoding.ASCII.GetBytes(text);
             lock (writeLock)
             {
                 port.Write(bytes, 0, bytes.Length);
@@ -467,9 +472,14 @@ namespace PcAdapterStandIn
                         Lost(module);
                         return;
                     }
-                    Send(deviceResponseCode.ResponseFrom[0] + ":" + deviceResponseCode.MEResponseStr[4] + ":ID=" + module.Id + ":S=0:P=" + packet
-                        + ":PL=" + hex.Substring(index, Math.Min(64, hex.Length - index)));
-                    Thread.Sleep(5);
+                    // A long line reaches the program in several reads, as over the radio.
+                    string line = deviceResponseCode.ResponseFrom[0] + ":" + deviceResponseCode.MEResponseStr[4] + ":ID=" + module.Id + ":S=0:P=" + packet
+                        + ":PL=" + hex.Substring(index, Math.Min(64, hex.Length - index)) + DeviceCommand.CR;
+                    for (int part = 0; part < line.Length; part += 32)
+                    {
+                        Write(line.Substring(part, Math.Min(32, line.Length - part)));
+                        Thread.Sleep(20);
+                    }
                 }
             }
             finally

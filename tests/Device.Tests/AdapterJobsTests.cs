@@ -6,74 +6,11 @@ using PcAdapterStandIn;
 using SELMETRA.FWCS;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>
-/// The adapter and module jobs, through DeviceManager as MainWindow calls it, against the stand-in
-/// on a virtual serial port.
+/// The adapter and module jobs, through DeviceManager as MainWindow calls it, against the stand-in.
 /// </summary>
-public class AdapterJobsTests : IDisposable
+public class AdapterJobsTests : StandInFixture
 {
-    public const string Port = "/dev/ttyUSB0";
-    internal readonly PcAdapter adapter = new PcAdapter();
-    internal readonly List<DataEventArgs> commandEvents = new List<DataEventArgs>();
-    internal readonly List<ErrorInfo> errors = new List<ErrorInfo>();
-    internal DeviceManager manager;
-
-    public AdapterJobsTests()
-    {
-        MivatecConstants.activeDongleID = 0;
-        adapter.Modules.Add(new Module { Id = 101, Serial = "SW3000-V 000123", Firmware = "1.07", Name = "Volts", Style = 'V', Reading = "12.34", Unit = "V", AcDc = "DC" });
-        adapter.Modules.Add(new Module { Id = 102, Serial = "SW3000-T 000456", Firmware = "1.03", Name = "Oven", Style = 'T', Reading = "-5.5", Unit = "DEGC", AcDc = "  " });
-        adapter.Start(Port);
-        DeviceManager.ErrorEvent += OnError;
-    }
-
-    public void Dispose()
-    {
-        DeviceManager.ErrorEvent -= OnError;
-        if (manager != null)
-            manager.ReleaseAllDevices();
-        adapter.Dispose();
-    }
-
-    private void OnError(object sender, DataEventArgs e)
-    {
-        lock (errors)
-            errors.Add(e.ErrInfo);
-    }
-
-    internal static void WaitUntil(Func<bool> condition, int seconds = 15)
-    {
-        DateTime end = DateTime.Now.AddSeconds(seconds);
-        while (!condition())
-        {
-            Assert.True(DateTime.Now < end, "timed out");
-            Thread.Sleep(50);
-        }
-    }
-
-    internal List<DeviceInfo> Devices()
-    {
-        var list = new List<DeviceInfo>();
-        manager.GetDeviceList(ref list);
-        return list;
-    }
-
-    /// <summary>
-    /// Discovery as MainWindow runs it, then waits until the modules are identified and their
-    /// clocks set.
-    /// </summary>
-    internal void Discover()
-    {
-        manager = new DeviceManager(0, Port);
-        manager.deviceCommandEvent += (s, e) => { lock (commandEvents) commandEvents.Add(e); };
-        Assert.True(manager.InitiateDeviceDiscovery(false));
-        WaitUntil(() => Devices().Count == 2 && Devices().All(d => d.DeviceType < DeviceModuleType.DEVICE_TYPE2 && d.deviceName != d.devicesequenceNo));
-        WaitUntil(() => adapter.Received.Count(c => c.StartsWith("rfsst")) == 2);
-        Thread.Sleep(300);
-    }
-
     [Fact]
     public void AdapterEnumerationFindsTheAdapterAndKeepsItsReplies()
     {

@@ -19,11 +19,11 @@ namespace SELMETRA.FWCS
             string s_Rawdata = new string(devicerawdata.rawData);
             bool incompletestatus = false;
 
-            // If the chunk has no carriage return, the whole chunk becomes the pending text,
-            // replacing any earlier pending text, and nothing is queued.
+            // If the chunk has no carriage return, the whole chunk is added to the pending text,
+            // so a message that arrives in several reads keeps its start, and nothing is queued.
             if (!s_Rawdata.Contains("\r"))
             {
-                incompletedata = s_Rawdata;
+                incompletedata = incompletedata + s_Rawdata;
                 return false;
             }
 
