@@ -10,6 +10,9 @@ need() { # need COMMAND PACKAGE: installs the Debian package when the command is
 }
 need socat socat
 need gcc gcc
+need mono mono-complete
+need xvfb-run xvfb
+need xauth xauth
 
 dotnet build SELMETRA.sln
 dotnet test tests/JALRAREL.Tests --no-build
@@ -20,3 +23,10 @@ dotnet test tests/JALRAREL.Tests --no-build
 gcc -shared -fPIC -O2 -o tests/Device.Tests/obj/libmodemlines.so stubs/PcAdapter/modemlines.c -ldl
 unshare -m sh -c 'mount -t tmpfs none /sys/class &&
     LD_PRELOAD="$PWD/tests/Device.Tests/obj/libmodemlines.so" dotnet test tests/Device.Tests --no-build'
+
+# The live view (Windows Forms) runs under Mono in Xvfb. It builds its image paths with
+# backslashes: MONO_IOMAP lets Mono's file streams open them, but Image.FromFile goes to native
+# GDI+, which needs the files under the literal names those paths form.
+out=tests/LiveView.Tests/bin/Debug/net48
+for f in "$out"/images/*; do cp "$f" "$out/images\\$(basename "$f")"; done
+MONO_IOMAP=all xvfb-run -a dotnet test tests/LiveView.Tests --no-build

@@ -610,6 +610,7 @@ namespace FWCS.FWCS
 
                 }
                 DeviceInfo deviceInformation = LiveView_deviceList[currentgraphForDevice];
+                LiveData.SerialNumber = deviceInformation.serialNumber;
                 String imagenamae = GetImageName(deviceInformation.DeviceType);
                 // The split removes the extension from the image path. For example,
                 // "\images\dmm.PNG" becomes "\images\dmm" before it is passed as the icon name.
