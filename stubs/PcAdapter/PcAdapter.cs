@@ -45,6 +45,9 @@ namespace PcAdapterStandIn
         public bool Lock;
         public bool Inrush;
 
+        // The firmware records written since the last erase (Intel HEX, without checksums).
+        internal readonly List<string> Flash = new List<string>();
+
         // The log: one session a start of logging, each with its readings, one an interval.
         internal readonly List<LogSession> Sessions = new List<LogSession>();
 
@@ -76,6 +79,8 @@ namespace PcAdapterStandIn
         public int DropTransferAfterPackets = -1;
         /// <summary>When set, the module is lost after this many packets of its download.</summary>
         public int LoseModuleAfterPackets = -1;
+        /// <summary>The adapter's firmware records written since its last erase.</summary>
+        public readonly List<string> AdapterFlash = new List<string>();
         /// <summary>Every command received, in order.</summary>
         public readonly List<string> Received = new List<string>();
 
@@ -92,6 +97,9 @@ namespace PcAdapterStandIn
         private bool discovered;
         private volatile bool transferring;
         private long clockOffset;
+        // The radio being updated (null for the adapter's own) and the bytes written to it.
+        private Module radioTarget;
+        private readonly List<byte> radioImage = new List<byte>();
         private readonly object writeLock = new object();
 
         /// <summary>
@@ -133,7 +141,8 @@ namespace PcAdapterStandIn
         /// </summary>
         public void Stop()
         {
-            running = false;
+            lock (writeLock)
+                running = false;
             try { socat.Kill(); socat.WaitForExit(); } catch (Exception) { }
             try { keepOpen.Dispose(); port.Dispose(); } catch (Exception) { }
             // A killed socat leaves its links behind.
@@ -186,6 +195,8 @@ namespace PcAdapterStandIn
             byte[] bytes = Encoding.ASCII.GetBytes(text);
             lock (writeLock)
             {
+                if (!running)
+                    return;
                 port.Write(bytes, 0, bytes.Length);
                 port.Flush();
             }
@@ -245,6 +256,8 @@ namespace PcAdapterStandIn
 
         private void Answer(string command)
         {
+            if (AnswerFirmware(command))
+                return;
             string name = CommandName(command);
             string[] args = command.Substring(name.Length).Split(',');
             Module module = Find(args[0]);
@@ -334,8 +347,128 @@ namespace PcAdapterStandIn
                 case "rfsld":
                     SendLog(module);
                     return;
+                case "rfmfe":
+                    lock (module.Flash)
+                        module.Flash.Clear();
+                    Later(module, FirmwareEnum.ErasingFlash, FirmwareEnum.Idle, 300);
+                    break;
+                case "rfmfw":
+                    lock (module.Flash)
+                        module.Flash.Add(args[1]);
+                    Later(module, FirmwareEnum.ProgrammingFlash, FirmwareEnum.Idle, 50);
+                    break;
+                case "rfmfv":
+                    bool valid;
+                    lock (module.Flash)
+                        valid = ValidImage(module.Flash);
+                    Later(module, FirmwareEnum.Verifyinprogress, valid ? FirmwareEnum.Verifypassed : FirmwareEnum.Verifyfailed, 300);
+                    break;
+                case "rfmfs":
+                    // The module starts the new image: it restarts and leaves the network.
+                    if (module.FirmwareState == (int)FirmwareEnum.Verifypassed)
+                    {
+                        module.FirmwareState = (int)FirmwareEnum.Idle;
+                        ThreadPool.QueueUserWorkItem(_ => { Thread.Sleep(300); module.InReach = false; Lost(module); });
+                    }
+                    break;
             }
             Acknowledge(module, DeviceCommandAck.OK);
+        }
+
+        // Reports the first flash state now and the second after a while.
+        private static void Later(Module module, FirmwareEnum now, FirmwareEnum then, int milliseconds)
+        {
+            module.FirmwareState = (int)now;
+            ThreadPool.QueueUserWorkItem(_ => { Thread.Sleep(milliseconds); module.FirmwareState = (int)then; });
+        }
+
+        // An image verifies when each record's byte count fits its data, its type is an Intel HEX
+        // one, and the last record ends the file.
+        private static bool ValidImage(List<string> records)
+        {
+            return records.Count > 0 && records.Last().StartsWith("00") && records.Last().Substring(6, 2) == "01"
+                && records.All(r => r.Length >= 8 && r.Length == 8 + 2 * Convert.ToInt32(r.Substring(0, 2), 16)
+                    && Convert.ToInt32(r.Substring(6, 2), 16) <= 5);
+        }
+
+        // The firmware commands: a radio update ("rfsru" opens it, "RFNPF" packets of address,
+        // length and data, "RFFRU" with the image's CRC-32 closes it) and the adapter's own
+        // flash ("FEP" erase, "FSP" records, "FVP" verify, "FLP" load).
+        private bool AnswerFirmware(string command)
+        {
+            if (command.StartsWith("rfsru", StringComparison.OrdinalIgnoreCase))
+            {
+                string id = command.Substring(5);
+                Module module = id == "0" ? null : Find(id);
+                if (id != "0" && module == null)
+                {
+                    Echo("rfsru", (int)DeviceCommandAck.EXECUTION_ERR, id);
+                    return true;
+                }
+                radioTarget = module;
+                radioImage.Clear();
+                Echo("rfsru", 0, id);
+                Send(deviceResponseCode.ResponseFrom[0] + ":" + deviceResponseCode.MEResponseStr[6]);
+            }
+            else if (command.StartsWith("RFNPF"))
+            {
+                string packet = command.Substring(5 + 8);
+                int lengthDigits = packet.Length - 2 == 2 * Convert.ToInt32(packet.Substring(0, 2), 16) ? 2 : 1;
+                string data = packet.Substring(lengthDigits);
+                for (int i = 0; i < data.Length; i += 2)
+                    radioImage.Add(Convert.ToByte(data.Substring(i, 2), 16));
+                Echo("RFNPF", 0, "");
+                Send(deviceResponseCode.ResponseFrom[0] + ":" + deviceResponseCode.MEResponseStr[6]);
+            }
+            else if (command.StartsWith("RFFRU"))
+            {
+                uint expected = Convert.ToUInt32(command.Substring(5), 16);
+                bool passed = radioImage.Count > 4 && Crc32(radioImage.Take(radioImage.Count - 4)) == expected;
+                if (passed && radioTarget != null)
+                    radioTarget.RadioVersion = "R-" + expected.ToString("X8");
+                else if (passed)
+                    RadioVersion = "R-" + expected.ToString("X8") + RadioVersion.Substring(RadioVersion.IndexOf(','));
+                Echo("RFFRU", 0, "");
+                Send(deviceResponseCode.ResponseFrom[0] + ":" + deviceResponseCode.MEResponseStr[7] + ":" + (passed ? "1" : "0"));
+            }
+            else if (command == "FEP")
+            {
+                lock (AdapterFlash)
+                    AdapterFlash.Clear();
+                Echo("FEP", 0, "");
+            }
+            else if (command.StartsWith("FSP"))
+            {
+                lock (AdapterFlash)
+                    AdapterFlash.Add(command.Substring(3));
+                Echo("FSP", 0, "");
+            }
+            else if (command == "FVP" || command == "FLP")
+            {
+                bool valid;
+                lock (AdapterFlash)
+                    valid = ValidImage(AdapterFlash);
+                // Checking and loading the flash take the adapter a while.
+                Thread.Sleep(400);
+                Echo(command, 0, "PASS=" + (valid ? "1" : "0"));
+            }
+            else
+            {
+                return false;
+            }
+            return true;
+        }
+
+        private static uint Crc32(IEnumerable<byte> bytes)
+        {
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in bytes)
+            {
+                crc ^= b;
+                for (int bit = 0; bit < 8; bit++)
+                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+            }
+            return ~crc;
         }
 
         // Status payload: first byte, battery level, power state, firmware state, logging state,

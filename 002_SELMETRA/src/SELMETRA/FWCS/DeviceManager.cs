@@ -3316,6 +3316,8 @@ namespace SELMETRA.FWCS
                     }
                 }
                 cmdACKPCAdapterUpgrade.CMD = "FVP";
+                cmdACKPCAdapterUpgrade.responseStatus = DeviceCommandAck.RESPONSE_NOT_RECEIVED;
+                CR_PCAdapterFlag = ResponseStatus.RESPONSE_PENDING;
                 erase_cmd = "FVP" + DeviceCommand.CR;
                 ExecuteDeviceCommand(erase_cmd);
                 WaitForMS(160);
@@ -3379,6 +3381,8 @@ namespace SELMETRA.FWCS
                     }
                 }
                 cmdACKPCAdapterUpgrade.CMD = "FLP";
+                cmdACKPCAdapterUpgrade.responseStatus = DeviceCommandAck.RESPONSE_NOT_RECEIVED;
+                CR_PCAdapterFlag = ResponseStatus.RESPONSE_PENDING;
                 erase_cmd = "FLP" + DeviceCommand.CR;
                 ExecuteDeviceCommand(erase_cmd);
                 WaitForMS(160);
