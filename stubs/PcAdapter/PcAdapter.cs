@@ -81,8 +81,12 @@ namespace PcAdapterStandIn
         public int LoseModuleAfterPackets = -1;
         /// <summary>The adapter's firmware records written since its last erase.</summary>
         public readonly List<string> AdapterFlash = new List<string>();
-        /// <summary>Every command received, in order.</summary>
-        public readonly List<string> Received = new List<string>();
+        /// <summary>Every command received so far, in order (a copy: the reader adds to it).</summary>
+        public List<string> Received
+        {
+            get { lock (received) return received.ToList(); }
+        }
+        private readonly List<string> received = new List<string>();
 
         private Process socat;
         private FileStream port;
@@ -177,8 +181,8 @@ namespace PcAdapterStandIn
                     line.Clear();
                     if (command.Length == 0 || unplugged)
                         continue;
-                    lock (Received)
-                        Received.Add(command);
+                    lock (received)
+                        received.Add(command);
                     try { Answer(command); }
                     catch (Exception) { Echo(CommandName(command), 1, ""); }
                 }

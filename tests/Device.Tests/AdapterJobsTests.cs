@@ -126,10 +126,7 @@ public class AdapterJobsTests : StandInFixture
     public void ReleasedModulesAreLostAndLeaveTheList()
     {
         adapter.Modules.Add(new Module { Id = 103, Serial = "SW3000-A 000789", Firmware = "1.01", Name = "Amps", Unit = "A" });
-        manager = new DeviceManager(0, Port);
-        manager.deviceCommandEvent += (s, e) => { lock (commandEvents) commandEvents.Add(e); };
-        Assert.True(manager.InitiateDeviceDiscovery(false));
-        WaitUntil(() => Devices().Count == 3 && Devices().All(d => d.deviceName != d.devicesequenceNo));
+        Discover();
 
         manager.ExecuteDeviceDropCMD("103");
         WaitUntil(() => Devices().Count == 2);

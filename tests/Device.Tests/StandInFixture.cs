@@ -71,8 +71,8 @@ public abstract class StandInFixture : IDisposable
         if (subscribe != null)
             subscribe(manager);
         Assert.True(manager.InitiateDeviceDiscovery(false));
-        WaitUntil(() => Devices().Count == 2 && Devices().All(d => d.DeviceType < DeviceModuleType.DEVICE_TYPE2 && d.deviceName != d.devicesequenceNo));
-        WaitUntil(() => adapter.Received.Count(c => c.StartsWith("rfsst")) == 2);
+        WaitUntil(() => Devices().Count == adapter.Modules.Count && Devices().All(d => d.DeviceType < DeviceModuleType.DEVICE_TYPE2 && d.deviceName != d.devicesequenceNo));
+        WaitUntil(() => adapter.Received.Count(c => c.StartsWith("rfsst")) == adapter.Modules.Count);
         Thread.Sleep(300);
     }
 }
