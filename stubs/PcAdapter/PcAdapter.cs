@@ -463,7 +463,7 @@ namespace PcAdapterStandIn
             return true;
         }
 
-        private static uint Crc32(IEnumerable<byte> bytes)
+        internal static uint Crc32(IEnumerable<byte> bytes)
         {
             uint crc = 0xFFFFFFFF;
             foreach (byte b in bytes)

@@ -37,16 +37,10 @@ public class FirmwareTests : StandInFixture
         return Record(0, 1, new byte[0]);
     }
 
-    private static uint Crc32(IEnumerable<byte> bytes)
+    // The second data record with a byte count of 17 where 16 bytes follow.
+    private static string BrokenRecord()
     {
-        uint crc = 0xFFFFFFFF;
-        foreach (byte b in bytes)
-        {
-            crc ^= b;
-            for (int bit = 0; bit < 8; bit++)
-                crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-        }
-        return ~crc;
+        return Record(16, 0, Data(16)).Remove(1, 2).Insert(1, "11");
     }
 
     // A radio image: an extended address record, data from 0x2800, and the CRC-32 of the data
@@ -54,7 +48,7 @@ public class FirmwareTests : StandInFixture
     private static string RadioImage(bool rightCrc)
     {
         byte[] first = Data(0), second = Data(16), last = Data(32);
-        uint crc = Crc32(first.Concat(second).Concat(last.Take(12))) ^ (rightCrc ? 0u : 1u);
+        uint crc = PcAdapterStandIn.PcAdapter.Crc32(first.Concat(second).Concat(last.Take(12))) ^ (rightCrc ? 0u : 1u);
         BitConverter.GetBytes(crc).CopyTo(last, 12);
         return Image(Record(0, 4, new byte[] { 0, 0 }), Record(0x2800, 0, first), Record(0x2810, 0, second), Record(0x2820, 0, last), Eof());
     }
@@ -85,10 +79,8 @@ public class FirmwareTests : StandInFixture
     {
         Discover();
         var ack = new AckResonse();
-        // The second record's byte count says 17 bytes where 16 follow.
-        string broken = Record(16, 0, Data(16)).Remove(1, 2).Insert(1, "11");
 
-        Assert.False(manager.UpgradeDevice(Image(Record(0, 0, Data(0)), broken, Eof()), "101", ref ack, 0));
+        Assert.False(manager.UpgradeDevice(Image(Record(0, 0, Data(0)), BrokenRecord(), Eof()), "101", ref ack, 0));
 
         Assert.Contains(" Firmware Verifying state Failed.", Messages());
         Assert.DoesNotContain("rfmfs101", adapter.Received);
@@ -134,9 +126,8 @@ public class FirmwareTests : StandInFixture
 
         manager = new DeviceManager(0, Port);
         manager.StartPCAdapterValidation();
-        string broken = Record(16, 0, Data(16)).Remove(1, 2).Insert(1, "11");
 
-        Assert.False(manager.UpgradePCAdapter(Image(Record(0, 0, Data(0)), broken, Eof()), ref ack, 0));
+        Assert.False(manager.UpgradePCAdapter(Image(Record(0, 0, Data(0)), BrokenRecord(), Eof()), ref ack, 0));
         Assert.Contains(errors, e => e.Errmsg == "Firmware Verification Failed." && e.msgIndx == 0);
     }
 }
