@@ -361,7 +361,7 @@ namespace JALRAREL
                 else if ((Time0 == 1) && (Time1 == 0) && (Time2 == 2)) TimeFormat = FDayTimeFormat.MMHHSS;
                 else if ((Time0 == 2) && (Time1 == 0) && (Time2 == 1)) TimeFormat = FDayTimeFormat.MMSSHH;
                 else if ((Time0 == 2) && (Time1 == 1) && (Time2 == 0)) TimeFormat = FDayTimeFormat.SSMMHH;
-                else if ((Time0 == 2) && (Time1 == 1) && (Time2 == 0)) TimeFormat = FDayTimeFormat.SSHHMM;
+                else if ((Time0 == 1) && (Time1 == 2) && (Time2 == 0)) TimeFormat = FDayTimeFormat.SSHHMM;
             }
             catch (Exception) 
             {
@@ -877,6 +877,9 @@ namespace JALRAREL
             {
                 //close files
                 RawDataFile = ex.ToString();
+                // A record that cannot be parsed or written leaves the report incomplete, which
+                // the caller learns as data loss.
+                NotifyDataLoss = true;
                 // After a failure, the raw file is removed on the same terms as after success.
                 if (!blnGeneraterawData && File.Exists(filePath + fileName + strRawdataExtn))
                     File.Delete(filePath + fileName + strRawdataExtn);
@@ -1512,13 +1515,13 @@ namespace JALRAREL
 
         }
         /// <summary>
-        /// Returns RANGE when the max and min attributes carry different decimal places, otherwise
-        /// an empty string.
+        /// Returns RANGE when the max and min attributes carry different decimal places and the unit
+        /// is not °C or °F, otherwise an empty string.
         /// </summary>
         private string RangeValue(byte byteMaxAttr, byte byteMinAttr, string primaryUnit)
         {
             string Description = "";
-            if ((!primaryUnit.Equals(UNITMEASURE[7])) || (!primaryUnit.Equals(UNITMEASURE[8])))
+            if ((!primaryUnit.Equals(UNITMEASURE[7])) && (!primaryUnit.Equals(UNITMEASURE[8])))
             {
                 string binstring = Convert.ToString(byteMaxAttr, 2);
                 int nMaxDecimalPlace = GetDecimalPlace(binstring);

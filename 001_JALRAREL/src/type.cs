@@ -52,8 +52,7 @@ namespace JALRAREL
         }
         public void WriteData(string data)
         {
-            // Any exception is caught and dropped, so a failed write returns silently to the
-            // caller.
+            // A failed write closes the file and hands the exception on to the caller.
             try
             {
                 if (File.Exists(strFilePath) == false)
@@ -72,6 +71,9 @@ namespace JALRAREL
             catch(Exception ex)
             {
                 ex.ToString();
+                if (csvWriter != null)
+                    csvWriter.Dispose();
+                throw;
             }
         }
         public void WriteHeader1(string data)

@@ -64,6 +64,15 @@ public class LogToCsvTests
     }
 
     [Fact]
+    public void LogCutOffInItsHeaderIsReportedAsDataLoss()
+    {
+        // Only the first ten bytes of the logging status header arrive.
+        Download(Folder(), "", out bool dataLoss, StatusHeader.Substring(0, 20));
+
+        Assert.True(dataLoss);
+    }
+
+    [Fact]
     public void UnwritableFolderFailsWithTheExceptionText()
     {
         // The dated folder is made beside the given name, here inside /proc, where nobody can write.
