@@ -21,6 +21,8 @@ public class AdapterJobsTests : StandInFixture
         Assert.Contains("ri", adapter.Received);
         Assert.Contains(DongleDiscovery.pcadapterandFWVersion, line => line.Contains("SELMETRA PC Adapter,V2.05"));
         Assert.Contains(DongleDiscovery.pcadapterandRadioVersion, line => line.StartsWith("RE:V:PH"));
+        // The lighter probe that sends only "id".
+        Assert.Equal(new[] { Port }, DeviceManager.GetConnectedDongleList(1));
 
         adapter.Stop();
         Assert.Empty(DeviceManager.GetConnectedDongleList(0));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using SELMETRA.FWCS;
 using Xunit;
 
@@ -43,14 +44,14 @@ public class FirmwareTests : StandInFixture
         return Record(16, 0, Data(16)).Remove(1, 2).Insert(1, "11");
     }
 
-    // A radio image: an extended address record, data from 0x2800, and the CRC-32 of the data
-    // before it in the last four bytes of the last record.
+    // A radio image: an extended address record, data from 0x2800 (one data record holds only two
+    // bytes), and the CRC-32 of the data before it in the last four bytes of the last record.
     private static string RadioImage(bool rightCrc)
     {
         byte[] first = Data(0), second = Data(16), last = Data(32);
         uint crc = PcAdapterStandIn.PcAdapter.Crc32(first.Concat(second).Concat(last.Take(12))) ^ (rightCrc ? 0u : 1u);
         BitConverter.GetBytes(crc).CopyTo(last, 12);
-        return Image(Record(0, 4, new byte[] { 0, 0 }), Record(0x2800, 0, first), Record(0x2810, 0, second), Record(0x2820, 0, last), Eof());
+        return Image(Record(0, 4, new byte[] { 0, 0 }), Record(0x2800, 0, first), Record(0x2810, 0, second.Take(2).ToArray()), Record(0x2812, 0, second.Skip(2).ToArray()), Record(0x2820, 0, last), Eof());
     }
 
     private List<string> Messages()
@@ -82,6 +83,21 @@ public class FirmwareTests : StandInFixture
 
         Assert.False(manager.UpgradeDevice(Image(Record(0, 0, Data(0)), BrokenRecord(), Eof()), "101", ref ack, 0));
 
+        Assert.Contains(" Firmware Verifying state Failed.", Messages());
+        Assert.DoesNotContain("rfmfs101", adapter.Received);
+    }
+
+    [Fact]
+    public void ModuleThatStopsAnsweringDuringVerificationIsNotSwapped()
+    {
+        Discover();
+        var ack = new AckResonse();
+        // The module drops out of reach, unannounced, once it is asked to verify.
+        var quiet = Task.Run(() => { WaitUntil(() => adapter.Received.Contains("rfmfv101")); adapter.Modules[0].InReach = false; });
+
+        Assert.False(manager.UpgradeDevice(Image(Record(0, 0, Data(0)), Eof()), "101", ref ack, 0));
+
+        quiet.Wait();
         Assert.Contains(" Firmware Verifying state Failed.", Messages());
         Assert.DoesNotContain("rfmfs101", adapter.Received);
     }
@@ -129,5 +145,10 @@ public class FirmwareTests : StandInFixture
 
         Assert.False(manager.UpgradePCAdapter(Image(Record(0, 0, Data(0)), BrokenRecord(), Eof()), ref ack, 0));
         Assert.Contains(errors, e => e.Errmsg == "Firmware Verification Failed." && e.msgIndx == 0);
+
+        manager = new DeviceManager(0, Port);
+        manager.StartPCAdapterValidation();
+
+        Assert.False(manager.UpgradePCAdapter(Path.Combine(Path.GetTempPath(), "missing.hex"), ref ack, 0));
     }
 }

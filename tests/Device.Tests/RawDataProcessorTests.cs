@@ -26,4 +26,10 @@ public class RawDataProcessorTests
         // The unfinished line that follows is kept for the next read.
         Assert.Equal("101", Assert.Single(Feed(processor, "01:S=0:Ack=OK\r")).deviceID);
     }
+
+    [Fact]
+    public void ARadioReplyWithoutFieldsIsNotValid()
+    {
+        Assert.False(Assert.Single(Feed(new DeviceRawDataProcessor(), "RE\r")).isValidResponse);
+    }
 }

@@ -137,9 +137,8 @@ namespace SELMETRA.FWCS
             DeviceDataQ = new Queue<DeviceData>();
             DeviceRawDataQ = new Queue<DeviceRawData>();
             deviceList = new Dictionary<string, Device>();
-            // The adapter-upgrade acknowledgement is created here. cmdACKRadioUpgrade and
-            // RFDOGcmdACK are created elsewhere (the watchdog thread, or UpgradeDeviceRadio_old)
-            // and stay null until then.
+            // The adapter-upgrade acknowledgement is set here. cmdACKRadioUpgrade and RFDOGcmdACK
+            // are structs too, so they hold default values until they are set elsewhere.
             cmdACK = new AckResonse();
             cmdACK.responseStatus = DeviceCommandAck.OK;
             cmdACKPCAdapterUpgrade = new AckResonse();
@@ -212,7 +211,8 @@ namespace SELMETRA.FWCS
                     return;
                 }
                 deviceRawData.dt = DateTime.Now;
-                DeviceRawDataQ.Enqueue(deviceRawData);
+                lock (DeviceRawDataQ)
+                    DeviceRawDataQ.Enqueue(deviceRawData);
                 responseStatus = ResponseStatus.RESPONSE_SUCCESS;
             }
             catch (Exception)
@@ -273,7 +273,8 @@ namespace SELMETRA.FWCS
                 // the raw-data thread would exit at once and no replies would be processed.
                 startInternalThread();
                 serialPort.Close();
-                DeviceRawDataQ.Clear();
+                lock (DeviceRawDataQ)
+                    DeviceRawDataQ.Clear();
                 DeviceDataQ.Clear();
                 tmpDeviceIdList.Clear();
                 deviceList.Clear();
@@ -336,14 +337,14 @@ namespace SELMETRA.FWCS
             ExecuteSetMasterPowerOn();
             WaitForMS(160);
             string inquire = "rfdis" + DeviceCommand.CR;
+            // Set before the write, so a completion reply that is processed at once is not
+            // overwritten.
+            deviceDiscoverStatus = ResponseStatus.RESPONSE_PENDING;
             bool ret = ExecuteDeviceCommand(inquire);
             if (ret == false)
             {
                 return false;
             }
-            // Set after the write, so a completion reply that is processed before this line would
-            // be overwritten and the wait would run until the timeout.
-            deviceDiscoverStatus = ResponseStatus.RESPONSE_PENDING;
             DateTime prvDateTime = DateTime.Now;
             int cnt = 50;
             while( deviceDiscoverStatus == ResponseStatus.RESPONSE_PENDING)
@@ -965,7 +966,7 @@ namespace SELMETRA.FWCS
         /// </summary>
         private string GenerateFileName(string deviceName, string serialnu, string deviceID)
         {
-            string[] invalChar = { "<", ">", ":", "|", "?", "*", "\\", "//" };
+            string[] invalChar = { "<", ">", ":", "|", "?", "*", "\\", "/" };
             int cnt;
             if (deviceName.Length == 0)
             {
@@ -1149,8 +1150,8 @@ namespace SELMETRA.FWCS
                     cmdACK = ExecuteGetSlaveDataCMD(setLogSettingCmd, ref devStatus, ref strFirmwareVersion);
                     if (cmdACK.responseStatus == DeviceCommandAck.OK)
                     {
-                        // Either value matching is treated as success.
-                        if ((setlogduration == devStatus.logduration) || (setloginterval == devStatus.logInterval))
+                        // Both values must match.
+                        if ((setlogduration == devStatus.logduration) && (setloginterval == devStatus.logInterval))
                         {
                             noAck = false;
                             break;
@@ -1747,7 +1748,8 @@ namespace SELMETRA.FWCS
                 {
                     if (DeviceRawDataQ.Count() > 0)
                     {
-                        raw = DeviceRawDataQ.Dequeue();
+                        lock (DeviceRawDataQ)
+                            raw = DeviceRawDataQ.Dequeue();
                         Queue<DeviceData> devDatQ = new Queue<DeviceData>();
                         DeviceRawDataProcUnit.Process(raw, ref devDatQ);
                         while (devDatQ.Count > 0)
@@ -2267,9 +2269,6 @@ namespace SELMETRA.FWCS
                     }
                     break;
                 case DeviceResponse.RESPONSE_RADIO_NEXTFRAGMENT:
-                    // These two cases assume cmdACKRadioUpgrademep and cmdACKRadioUpgrade already
-                    // exist. Before UpgradeDeviceRadio has run, a stray reply here throws a
-                    // NullReferenceException, which the caller's catch absorbs.
                     cmdACKRadioUpgrademep.deviceid = deviceData.serialNumber;
                     cmdACKRadioUpgrademep.responseStatus = DeviceCommandAck.OK;
                     CR_ResponseFlag = ResponseStatus.RESPONSE_SUCCESS;
@@ -2982,6 +2981,8 @@ namespace SELMETRA.FWCS
                         cnt++;
                         if (cnt >= 3)
                         {
+                            // Three failed status reads leave the image unverified.
+                            status = false;
                             break;
                         }
                     }
@@ -3141,11 +3142,13 @@ namespace SELMETRA.FWCS
         /// Adapter flash sequence. "FEP" erases; each line is sent as "FSP" plus the record without
         /// its checksum; "FVP" verifies; "FLP" loads. Each step waits for the CR echo and then the
         /// acknowledgement in cmdACKPCAdapterUpgrade. A missing adapter port or a missing echo
-        /// aborts with the port closed. The final true is returned even when the reply reports a
-        /// failed load; the outcome reaches the user only through the messages.
+        /// aborts with the port closed, and so does an exception, such as an unreadable image. The
+        /// final true is returned even when the reply reports a failed load; the outcome reaches
+        /// the user only through the messages.
         /// </summary>
         public bool UpgradePCAdapterOptimized(string hexFilePath, ref AckResonse ackresponse, int hexorf3u)
         {
+            bool status = true;
             try
             {
                 cmdACKPCAdapterUpgrade.responseStatus = DeviceCommandAck.RESPONSE_NOT_RECEIVED;
@@ -3442,11 +3445,12 @@ namespace SELMETRA.FWCS
             catch (Exception)
             {
                 serialPort.Close();
+                status = false;
             }
             serialPort.Close();
             thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
             threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
-            return true;
+            return status;
 
         }
         /// <summary>
@@ -3461,8 +3465,8 @@ namespace SELMETRA.FWCS
         {
             Boolean status = true;
             DeviceUpGradeIsinProgress = true;
-            // A new fragment acknowledgement object is made for each call. cmdACKRadioUpgrade is
-            // reused and must already exist, or the next lines throw and the call returns false.
+            // A new fragment acknowledgement is made for each call. cmdACKRadioUpgrade is a struct,
+            // so it needs no earlier call to exist.
             cmdACKRadioUpgrademep  = new AckResonse();
             int devx;
             devx = Convert.ToInt32(deviceid);
@@ -3614,7 +3618,6 @@ namespace SELMETRA.FWCS
                UInt32 CalculateTotalTimefortransfrInMS = (uint)sendPackets.Count * 160;
                uint ReamainingTime = CalculateTotalTimefortransfrInMS;
                ReamainingTime /= 1000;
-               ReamainingTime /= 60; 
                 uint retMin = ReamainingTime / 60;
                 uint retSec = ReamainingTime % 60;
                 string minSec = "";
@@ -3696,7 +3699,7 @@ namespace SELMETRA.FWCS
                         {
                             errMsg = "Assert Error.";
                         }
-                            ackresponse = cmdACKPCAdapterUpgrade;
+                            ackresponse = cmdACK;
                             if (devx > 0)
                             {
                                 sendDeviceUpgradeMesage(errMsg+"  Upgrade operation terminated.");
@@ -4247,7 +4250,7 @@ namespace SELMETRA.FWCS
                 cntr++;
                 string name = hexFileAddress[cnt2];
                 string recordType = name.Substring(0, 2);
-                if (recordType.CompareTo("02") == 0)
+                if (recordType.CompareTo("02") == 0 && name.Substring(6, 2).Equals("04"))
                 {
                     break;
                 }

@@ -677,7 +677,7 @@ namespace SELMETRA.FWCS
         /// <summary>
         /// Decodes the status payload as bytes in this order: first byte, battery level, power
         /// state, firmware state, logging state, then four 4-byte little-endian counters. A short
-        /// or bad payload throws and is swallowed, so the fields decoded so far stay set.
+        /// or bad payload throws and is swallowed, and the record is marked not valid.
         /// </summary>
         void ParseDeviceStatus(string[] MEResponseCode, string meResponse, string originalResponse, ref DeviceData deviceData)
         {
@@ -784,6 +784,7 @@ namespace SELMETRA.FWCS
             catch (Exception ex)
             {
                 ex.ToString();
+                deviceData.isValidResponse = false;
             }
         }
 
@@ -954,6 +955,11 @@ namespace SELMETRA.FWCS
                 deviceData.isValidResponse = false;
                 return;
             }
+            if (ResponseTemp.Count() < 2)
+            {
+                deviceData.isValidResponse = false;
+                return;
+            }
             string Response = ResponseTemp[1];
             int responseCodeIndex = -1;
             // obtain the server device response code
@@ -965,12 +971,6 @@ namespace SELMETRA.FWCS
                     responseCodeIndex = i;
                     break;
                 }
-            }
-
-            if (ResponseTemp.Count() < 2)
-            {
-                deviceData.isValidResponse = false;
-                return;
             }
 
             switch (responseCodeIndex)
@@ -1065,8 +1065,7 @@ namespace SELMETRA.FWCS
                 }
 
                 // Codes 0-9 map to DeviceCommandAck. Other codes leave CMDAck unchanged.
-                // Non-numeric codes throw, and the exception is swallowed, leaving the record
-                // marked valid.
+                // Non-numeric codes throw, and the record is marked not valid.
                 switch (responseCodeIndex)
                 {
                     case 0:
@@ -1103,7 +1102,7 @@ namespace SELMETRA.FWCS
             }
             catch (Exception ex)
             {
-
+                deviceData.isValidResponse = false;
             }
         }
 
@@ -1203,16 +1202,16 @@ namespace SELMETRA.FWCS
                 nStartIndex += (BulkDataConstants.BYTES_FOR_PRIM_UNIT_OF_MEASURE * 2);
                 string secondaryUnitVal = LoggingStatusHeader.Substring(nStartIndex, (BulkDataConstants.BYTES_FOR_SEC_UNIT_OF_MEASURE * 2));
                 nStartIndex += (BulkDataConstants.BYTES_FOR_SEC_UNIT_OF_MEASURE * 2);
-                string featureFlagVal = LoggingStatusHeader.Substring(nStartIndex, BulkDataConstants.BYTES_FOR_FEATURE_FLAG);
+                string featureFlagVal = LoggingStatusHeader.Substring(nStartIndex, BulkDataConstants.BYTES_FOR_FEATURE_FLAG * 2);
                 nStartIndex += (BulkDataConstants.BYTES_FOR_FEATURE_FLAG * 2);
-                string logIntervalVal = LoggingStatusHeader.Substring(nStartIndex, BulkDataConstants.BYTES_FOR_INTERVAL);
+                string logIntervalVal = LoggingStatusHeader.Substring(nStartIndex, BulkDataConstants.BYTES_FOR_INTERVAL * 2);
                 nStartIndex += (BulkDataConstants.BYTES_FOR_INTERVAL * 2);
-                string startTimeVal = LoggingStatusHeader.Substring(nStartIndex, (BulkDataConstants.BYTES_FOR_START_TIME));
+                string startTimeVal = LoggingStatusHeader.Substring(nStartIndex, (BulkDataConstants.BYTES_FOR_START_TIME * 2));
                 nStartIndex += (BulkDataConstants.BYTES_FOR_START_TIME * 2);
-                string stopTimeVal = LoggingStatusHeader.Substring(nStartIndex, (BulkDataConstants.BYTES_FOR_STOP_TIME));
-                nStartIndex += (BulkDataConstants.BYTES_FOR_STOP_TIME);
-                string detailRecByteCount = LoggingStatusHeader.Substring(nStartIndex, (BulkDataConstants.BYTES_FOR_DETAIL_BYTE_COUNT));
-                nStartIndex += (BulkDataConstants.BYTES_FOR_DETAIL_BYTE_COUNT);
+                string stopTimeVal = LoggingStatusHeader.Substring(nStartIndex, (BulkDataConstants.BYTES_FOR_STOP_TIME * 2));
+                nStartIndex += (BulkDataConstants.BYTES_FOR_STOP_TIME * 2);
+                string detailRecByteCount = LoggingStatusHeader.Substring(nStartIndex, (BulkDataConstants.BYTES_FOR_DETAIL_BYTE_COUNT * 2));
+                nStartIndex += (BulkDataConstants.BYTES_FOR_DETAIL_BYTE_COUNT * 2);
 
 
                 byte RecordType = Convert.ToByte(recordType, BulkDataConstants.RESPONSE_BASE);

@@ -189,7 +189,7 @@ namespace SELMETRA.FWCS
                     {
                         String CommandString = "id" + DeviceCommand.CR;
 
-                        serialPort.Write(CommandString.ToCharArray(), 0, "id".Length);
+                        serialPort.Write(CommandString.ToCharArray(), 0, CommandString.Length);
                         responseStatus = ResponseStatus.RESPONSE_PENDING;
 
                         // The bool result is ignored. Only the handler adding the port to
@@ -405,8 +405,6 @@ namespace SELMETRA.FWCS
                 return false;
             }
 
-            // WaitForResponseMS always returns true, so this reports failure only when the write
-            // threw.
             return WaitForResponseMS(160);
         }
 
@@ -530,7 +528,7 @@ namespace SELMETRA.FWCS
                 
                 if ((curTime - startTime).Milliseconds >= durtioninMin)
                 {
-                    return true;
+                    return false;
                 }
                 // Actual sleep length follows the system timer resolution, so each pass can take
                 // several milliseconds.
@@ -559,7 +557,6 @@ namespace SELMETRA.FWCS
                 // elapsed.
                 if ((curTime - startTime).Seconds >= durtioninMin)
                 {
-                    // Unlike WaitForResponseMS, a timeout here returns false.
                     return false;
                 }
                 Thread.Sleep(1);
