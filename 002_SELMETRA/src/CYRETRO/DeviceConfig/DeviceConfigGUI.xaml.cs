@@ -79,10 +79,8 @@ namespace CYRETRO.DeviceConfig
                 battaryLevel = (short)devStatus.powerBatteryLevel;
 
                 _DeviceStatus = devStatus;
-                // 0.2 is the fallback ratio when LogTotal is zero. After the scale by 100 and the
-                // ceiling it shows as 20 on the bar, and that value overwrites the 0 set in the
-                // else branch.
-                decimal total = new decimal(0.2);
+                // With a LogTotal of zero the ratio stays 0, and the bar shows 0.
+                decimal total = new decimal(0);
                
                 // The cast to decimal makes this a fractional division rather than an integer one.
                 // For example 3 used of 400 gives 0.0075, which scales to 0.75 and is shown as 1.

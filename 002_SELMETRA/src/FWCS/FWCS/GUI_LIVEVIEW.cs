@@ -379,6 +379,7 @@ namespace FWCS.FWCS
                     {
                         Image img = Image.FromFile(AppDomain.CurrentDomain.BaseDirectory + GetImageName(LiveView_deviceList[meterIndex].DeviceType));
                         Bitmap bit = new Bitmap(img, l_img);
+                        img.Dispose();
                         deviceName.ImageAlign = ContentAlignment.MiddleLeft;
                         deviceName.TextAlign = ContentAlignment.MiddleRight;
                         deviceName.Image = bit;
@@ -453,6 +454,7 @@ namespace FWCS.FWCS
                     String imlocation2 = AppDomain.CurrentDomain.BaseDirectory + "images\\High Voltage_symbol.ico";
                     Icon icon = new Icon(imlocation2, imgHVsize);
                     HighVoltage.Image = icon.ToBitmap();
+                    icon.Dispose();
                     digMeterValue.Controls.Add(HighVoltage);
                     meterIndexAndHighVoltage.Add(meterIndex, HighVoltage);
 
@@ -462,6 +464,7 @@ namespace FWCS.FWCS
                     String imlocation3 = AppDomain.CurrentDomain.BaseDirectory + "images\\IN_rush.ico";
                     Image imageInRush = Image.FromFile(imlocation3);
                     Bitmap bitInRush = new Bitmap(imageInRush, l_imgIR);
+                    imageInRush.Dispose();
                     Inrush.Image = bitInRush;
                     digMeterValue.Controls.Add(Inrush);
                     meterIndexAndInrush.Add(meterIndex, Inrush);
@@ -522,6 +525,7 @@ namespace FWCS.FWCS
                     {
                         Image img = Image.FromFile(AppDomain.CurrentDomain.BaseDirectory + IMG_GRAPH);
                         Bitmap bit = new Bitmap(img, l_img);
+                        img.Dispose();
                         liveGraph.ImageAlign = ContentAlignment.MiddleLeft;
                         liveGraph.TextAlign = ContentAlignment.MiddleRight;
                         liveGraph.Image = bit;
@@ -628,6 +632,7 @@ namespace FWCS.FWCS
             // while it is visible.
             livegraph.LiveUpdate();
             livegraph.ShowDialog();
+            livegraph.Dispose();
             
         }//End DigMeter_DoubleClick()
 
@@ -671,7 +676,7 @@ namespace FWCS.FWCS
                     meterIndexAndInrush[meterIndex].Show();
                 }
                 else if (liveData.MeterData.InRush == LiveDataEnum.LIVEDATA_NO_INRUSH ||
-                    liveData.MeterData.bolt == LiveDataEnum.LIVEDATA_NONE)
+                    liveData.MeterData.InRush == LiveDataEnum.LIVEDATA_NONE)
                 {
                     meterIndexAndInrush[meterIndex].Hide();
                 }
@@ -792,7 +797,10 @@ namespace FWCS.FWCS
             try
             {
                 string imgclose = imgLocation + IMG_CLOSE;
+                Image previous = labCloseBtn.Image;
                 labCloseBtn.Image = new Bitmap(imgclose);
+                if (previous != null)
+                    previous.Dispose();
             }
             catch (Exception ex)
             {

@@ -284,7 +284,7 @@ namespace FWCS.FWCS
             {
                 this.SaveImage_Click(null, null);
             }
-            closingIsinPorgress = false;
+            closingIsinPorgress = true;
             this.Close();
         }
         private void liveFraphTimer_Tick(object sender, EventArgs e)
@@ -311,13 +311,13 @@ namespace FWCS.FWCS
                     if (this.iBuffer[i] >= Y_AxisScale_Max - 50)
                     {
                         Y_AxisScale_Max = Y_AxisScale_Max + 50;
-                        this.Y_AxisScale_Interval = Y_AxisScale_Max / 10;
+                        this.Y_AxisScale_Interval = (Y_AxisScale_Max - Y_AxisScale_Min) / 10;
                         this.UpdateGraphOutParameters(Y_AxisScale_Max, Y_AxisScale_Min, 0, Y_AxisScale_Interval, 0);
                     }
                     if (this.iBuffer[i] <= Y_AxisScale_Min + 50)
                     {
                         Y_AxisScale_Min = Y_AxisScale_Min - 50;
-                        this.Y_AxisScale_Interval = Y_AxisScale_Min / 10;
+                        this.Y_AxisScale_Interval = (Y_AxisScale_Max - Y_AxisScale_Min) / 10;
                         this.UpdateGraphOutParameters(Y_AxisScale_Max, Y_AxisScale_Min, 0, Y_AxisScale_Interval, 0);
 
                     }
@@ -349,7 +349,7 @@ namespace FWCS.FWCS
                     
                      // Characters Windows forbids in file names are replaced with '_'. This
                      // changes the stored device name itself.
-                     string[] specialChars = {"<" ,">",":","|","?","*","\\","/" };
+                     string[] specialChars = {"<" ,">",":","|","?","*","\\","/","\"" };
                     int i;
 
                     if (_nameOfThedevice.Length == 0)
@@ -406,6 +406,7 @@ namespace FWCS.FWCS
                     this.ImgSavePath.Text = mess;
                     this.ImgPath.Text = documentFolderPath;
                     }
+                    FOLDERDLG.Dispose();
 
             }
             catch (Exception ex)

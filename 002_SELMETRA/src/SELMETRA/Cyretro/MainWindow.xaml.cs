@@ -140,9 +140,9 @@ namespace SELMETRA.Cyretro
             }
              catch (Exception ex)
             {
-                // Reporting 100 even when enumeration fails lets the splash screen close.
-                // dongleList may still be null at that point, and the progress handler's catch
-                // absorbs the resulting error.
+                // Reporting 100 even when enumeration fails lets the splash screen close, with
+                // no adapters listed.
+                dongleList = new List<string>();
                 backgroundWorkerSplashThread.ReportProgress(100);
             }
         }
@@ -158,11 +158,10 @@ namespace SELMETRA.Cyretro
                 {
                     splash = new SplashWindow();
                     // ShowDialog blocks here, inside the progress callback, until the 100% report
-                    // closes the splash. The Owner and startup location below are set only after
-                    // the dialog has returned.
-                    splash.ShowDialog();
+                    // closes the splash.
                     splash.Owner = this;
                     splash.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                    splash.ShowDialog();
                 }
                 else if (e.ProgressPercentage == 100)
                 {
@@ -1351,9 +1350,8 @@ namespace SELMETRA.Cyretro
             deviceDiscoveryBackGroundThread.Dispose();
             try
             {
-                // Walks keys 0 to Count-1; this matches the adapter indices only while they are
-                // contiguous from 0.
-                for (int i = 0; i < deviceManagerList.Count(); i++)
+                // Walks every adapter's key, whichever adapters have a manager.
+                foreach (int i in deviceManagerList.Keys.ToList())
                 {
                     if (deviceManagerList.ContainsKey(i))
                     {
@@ -2536,14 +2534,14 @@ namespace SELMETRA.Cyretro
                     this.EnableDisablePCAdapterBtn(false);
                     return;
                 }
-                ThreadStart childref = new ThreadStart(ThreadPCAdapterUpgrade);
+                ThreadStart childref = new ThreadStart(() => ThreadPCAdapterUpgrade(nDongleID));
                 // The upgrade runs on a plain thread that reads the upgrade fields and manager
-                // dictionaries without any locking. The dictionary entry is added only after
-                // Start, so it can finish before the entry exists.
-                System.Threading.Thread objSecondThread = new System.Threading.Thread(new ThreadStart(ThreadPCAdapterUpgrade));
+                // dictionaries without any locking. The dictionary entry is added before Start,
+                // so the thread's removal always finds it.
+                System.Threading.Thread objSecondThread = new System.Threading.Thread(new ThreadStart(() => ThreadPCAdapterUpgrade(nDongleID)));
+                pcAdapterUpGradeisInProgress.Add(nDongleID, true);
                 objSecondThread.Start();
                 DongleButton(nDongleID);
-                pcAdapterUpGradeisInProgress.Add(nDongleID, true);
                 this.btnDeviceDiscovery.IsEnabled = false;
             }
             else
@@ -2591,11 +2589,10 @@ namespace SELMETRA.Cyretro
                 this.btnPcAdapterUpgrade.Background = Brushes.Gray;
             }
         }
-        private void ThreadPCAdapterUpgrade()
+        private void ThreadPCAdapterUpgrade(int dongleID)
         {
-            // The active adapter is read again on this thread, so switching adapters just after
-            // the start would make it upgrade and unregister a different adapter.
-            int dongleID = MivatecConstants.activeDongleID;
+            // The adapter is the one chosen when the upgrade started, even if the user switches
+            // adapters meanwhile.
             AckResonse ack = new AckResonse();
             if (UpgradeUsingHexORf3u == 0)
             {
