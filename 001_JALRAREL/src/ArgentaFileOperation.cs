@@ -83,8 +83,7 @@ namespace JALRAREL
             filePath = FolderPath + "\\";
             fileName = infileName;
             firmwareVersion = infrmwareVersion;
-            string FullFirmWareVersion = infrmwareVersion;
-            string[] VersionDetails = FullFirmWareVersion.Split(',');
+            string[] VersionDetails = infrmwareVersion.Split(',');
             if (VersionDetails.Count() >=3)
             {
                 deviceType = VersionDetails[0];
@@ -408,9 +407,9 @@ namespace JALRAREL
                 if (RawHexData.Length > 0)
                 {                    
                     string filedata1 =  deviceType + comaSeparator+ firmwareVersion +  comaSeparator + DeviceName ;
-                    writer.WriteHeader1(filedata1);
-                    writer.WriteHeader1("");
-                    writer.WriteHeader1(@"To display full timestamps use Format Cells ‘m/d/y hh:mm:ss' ");
+                    writer.WriteLine(filedata1);
+                    writer.WriteLine("");
+                    writer.WriteLine(@"To display full timestamps use Format Cells ‘m/d/y hh:mm:ss' ");
                     
                     int Index = 0;
                     string primaryUnit = "";
@@ -438,9 +437,9 @@ namespace JALRAREL
                         string HeaderStopTime = "";
                         string Filedata2 = "";
 
-                        writer.WriteHeader1("");
+                        writer.WriteLine("");
 
-                        #region write line 1-stating point to the test-(writer.WriteHeader1) writes one line multiple cells
+                        #region write line 1-stating point to the test-(writer.WriteLine) writes one line multiple cells
                         Filedata2 = "Start Time " + comaSeparator + "Stop Time " + comaSeparator + "Elapsed Time " + comaSeparator +
                                             "Interval " + comaSeparator + "Total Readings" + comaSeparator;
 
@@ -465,7 +464,7 @@ namespace JALRAREL
                             Index = Index + 36;
                             i1dx = i1dx + 36;
                             ParseBulkLogStatusHeader(strHexFileData, ref Filedata3, ref NumberOfLogRecords, ref primaryUnit, ref Interval, ref HeaderStopTime, ref StartTime, ref StopTime, ref Avgweighted);
-                            writer.WriteHeader1(Filedata2);
+                            writer.WriteLine(Filedata2);
 
                         }
                         else if (strRecordType.Equals("01"))
@@ -477,16 +476,16 @@ namespace JALRAREL
                             Index = Index + 36;
                             ParseBulkLogStatusHeader(strHexFileData, ref Filedata3, ref NumberOfLogRecords, ref primaryUnit, ref Interval, ref HeaderStopTime, ref StartTime, ref StopTime, ref Avgweighted);
                             i1dx = i1dx + 36;
-                            writer.WriteHeader1(Filedata2);
+                            writer.WriteLine(Filedata2);
                         }
                         else
                         {
                             Filedata2 = "Invalid BulkDataFormat-  Header Format not matched or Header not exist. At" + i1dx.ToString();
-                            writer.WriteHeader1(Filedata2);
+                            writer.WriteLine(Filedata2);
                             Filedata2 = "Please find the UnParsedData in " + RawDataFile ;
-                            writer.WriteHeader1(Filedata2);
+                            writer.WriteLine(Filedata2);
                             Filedata2 = "This may lead invalid parsing ";
-                            writer.WriteHeader1(Filedata2);
+                            writer.WriteLine(Filedata2);
                         }
 
                         #region "variable initialization"
@@ -507,7 +506,6 @@ namespace JALRAREL
                         maxValueStatusInfo.TimeOfReading = 0;
                         maxValueStatusInfo.DecimalPlace = 0;
 
-                        int n_BYTES_FOR_INTERVAL = Interval;
                         double uDTime = 0;
                         UInt32 hour = 0;
                         uint mins = 0;
@@ -527,7 +525,6 @@ namespace JALRAREL
                         if (NumberOfLogRecords == 0)
                         {
                             NumberOfLogRecords = (UInt32)RawHexData.Length - (UInt32)Index;
-                            n_BYTES_FOR_INTERVAL = Interval;
                         }
                         else
                         {
@@ -576,7 +573,7 @@ namespace JALRAREL
                                     // Interval n starts at StartTime + n*Interval. For example,
                                     // with StartTime 1000, Interval 60 and LogCount 2, this row
                                     // spans 1120 to 1180.
-                                    ConvertTohms((UInt32)((UInt32)StartTime + (LogCount * Interval)), ref dtTime, ref mins, ref sec, ref hour);
+                                    ConvertTohms((UInt32)(StartTime + (LogCount * Interval)), ref dtTime, ref mins, ref sec, ref hour);
                                     // ConvertTohms fills its out parameters in the order hr, min,
                                     // sec. Here they land in mins, sec and hour, so passing (mins,
                                     // sec, hour) to FormatTime gives the right hr, min, sec order.
@@ -587,14 +584,14 @@ namespace JALRAREL
                                     string DetailStartTime = (LogCount + 1).ToString() + comaSeparator + FileData2DetailsTime2 + " "
                                         + FileData2DetailsTime1 + comaSeparator;
                                     detailData = "";
-                                    ParseBulkLogDetailRecord(strHexFileDetayRecordLength, ref detailData, ref max_Value, ref min_Value, ref uDTime, ref scale, primaryUnit, ref init, ref TimeOfMax, ref TimeOfMin, n_BYTES_FOR_INTERVAL, StartTime, ref LastValueStatusInfo, ref maxValueStatusInfo, ref MinValueStatusInfo, ref AvgValueStatusInfo, ref initMin, ref TotalAvgDuration);
+                                    ParseBulkLogDetailRecord(strHexFileDetayRecordLength, ref detailData, ref max_Value, ref min_Value, ref uDTime, ref scale, primaryUnit, ref init, ref TimeOfMax, ref TimeOfMin, Interval, StartTime, ref LastValueStatusInfo, ref maxValueStatusInfo, ref MinValueStatusInfo, ref AvgValueStatusInfo, ref initMin, ref TotalAvgDuration);
 
                                     LogCount = LogCount + 1;
                                     DateTime DTensureStop = new DateTime(1970, 1, 1);
                                     // LogCount has already been incremented, so this is the end of
                                     // the interval just parsed. It becomes the row's stop time
                                     // column.
-                                    ConvertTohms((UInt32)((UInt32)StartTime + ((LogCount) * Interval)), ref DTensureStop, ref mins, ref sec, ref hour);
+                                    ConvertTohms((UInt32)(StartTime + ((LogCount) * Interval)), ref DTensureStop, ref mins, ref sec, ref hour);
                                     FileData2DetailsTime1 = FormatTime(FormatHrMinSec(mins), FormatHrMinSec(sec), FormatHrMinSec(hour));
                                     FileData2DetailsTime2 = FormatDate(DTensureStop.Month, DTensureStop.Day, DTensureStop.Year);
                                     LastStartDate = FileData2DetailsTime2 + " " + FileData2DetailsTime1;
@@ -621,10 +618,10 @@ namespace JALRAREL
                             if (TotalLogRecords != LogCount)
                             {
                                 ParsedData.Clear();
-                                writer.WriteHeader1("");
-                                writer.WriteHeader1("Data download was terminated due to data transfer problems. Please try again.");
-                                writer.WriteHeader1("Expected: " + (TotalLogRecords * 18) + " bytes   Logged:  " + (LogCount * 18) + "  bytes");
-                                writer.WriteHeader1("");
+                                writer.WriteLine("");
+                                writer.WriteLine("Data download was terminated due to data transfer problems. Please try again.");
+                                writer.WriteLine("Expected: " + (TotalLogRecords * 18) + " bytes   Logged:  " + (LogCount * 18) + "  bytes");
+                                writer.WriteLine("");
                                 NotifyDataLoss = true;
                             }
 
@@ -634,22 +631,22 @@ namespace JALRAREL
                             Filedata2 = "Max Time " + comaSeparator + "Max " + comaSeparator + comaSeparator +
                                        "Average " + comaSeparator + comaSeparator + "Min " + comaSeparator +
                                        comaSeparator + "Min Time";
-                            #region write line 2-stating point to the test-(same writer.WriteHeader1) writes one line multiple cells
+                            #region write line 2-stating point to the test-(same writer.WriteLine) writes one line multiple cells
                             DateTime StopDate = new DateTime(1970, 1, 1);
 
 
                             TimeSpan ts;
                             if (ParsedData.Count > 0)
                             {
-                                writer.WriteHeader1(Filedata3);
-                                writer.WriteHeader1(Filedata2);
+                                writer.WriteLine(Filedata3);
+                                writer.WriteLine(Filedata2);
                                 // Avgweighted arrives as 1 and the header parser multiplies it by
                                 // Stop - Start. This date is therefore the session's stop time.
                                 ConvertTohms((UInt32)(StartTime + Avgweighted), ref StopDate, ref mins, ref sec, ref hour);
                                 DateTime EndDate = new DateTime(1970, 1, 1); 
                                 // EndDate is the start of the last interval. The span from there
                                 // to the stop time is how long the last reading actually covered.
-                                ConvertTohms((UInt32)((UInt32)StartTime + ((LogCount - 1) * n_BYTES_FOR_INTERVAL)), ref EndDate, ref mins, ref sec, ref hour);
+                                ConvertTohms((UInt32)(StartTime + ((LogCount - 1) * Interval)), ref EndDate, ref mins, ref sec, ref hour);
                                 ts = StopDate.Subtract(EndDate);
                                 double t = ts.TotalSeconds;
 
@@ -659,8 +656,8 @@ namespace JALRAREL
                                 // and the sum is adjusted to match.
                                 if (LastValueStatusInfo.InavlidFlag == 0)
                                 {
-                                    TotalAvgDuration = TotalAvgDuration - (UInt32)(n_BYTES_FOR_INTERVAL);
-                                    uDTime = uDTime - LastValueStatusInfo.value * n_BYTES_FOR_INTERVAL;
+                                    TotalAvgDuration = TotalAvgDuration - (UInt32)(Interval);
+                                    uDTime = uDTime - LastValueStatusInfo.value * Interval;
                                     uDTime = uDTime + LastValueStatusInfo.value * t;
                                     TotalAvgDuration = TotalAvgDuration + (UInt32)t;
                                 }
@@ -741,13 +738,13 @@ namespace JALRAREL
                                 DateTime DTMaxTime = new DateTime(1970, 1, 1);
                                 // TimeOfMax and TimeOfMin are offsets from the session start, so
                                 // they are added to StartTime.
-                                ConvertTohms((UInt32)(StartTime + TimeOfMax), ref DTMaxTime, ref mins, ref sec, ref hour);
+                                ConvertTohms(StartTime + TimeOfMax, ref DTMaxTime, ref mins, ref sec, ref hour);
                                 FileData2DetailsTime1 = FormatTime(FormatHrMinSec(mins), FormatHrMinSec(sec), FormatHrMinSec(hour));
                                 FileData2DetailsTime2 = FormatDate(DTMaxTime.Month, DTMaxTime.Day, DTMaxTime.Year);
                                 string FileData3DetailsTime = FileData2DetailsTime2 + " " + FileData2DetailsTime1;
                                 Filedata2 = FileData3DetailsTime + comaSeparator;
                                 DTMaxTime = new DateTime(1970, 1, 1);
-                                ConvertTohms((UInt32)(StartTime + TimeOfMin), ref DTMaxTime, ref mins, ref sec, ref hour);
+                                ConvertTohms(StartTime + TimeOfMin, ref DTMaxTime, ref mins, ref sec, ref hour);
                                 FileData2DetailsTime1 = FormatTime(FormatHrMinSec(mins), FormatHrMinSec(sec), FormatHrMinSec(hour));
                                 FileData2DetailsTime2 = FormatDate(DTMaxTime.Month, DTMaxTime.Day, DTMaxTime.Year);
                                 FileData3DetailsTime = FileData2DetailsTime2 + " " + FileData2DetailsTime1;
@@ -755,8 +752,8 @@ namespace JALRAREL
 
                                 if (ParsedData.Count > 0)
                                 {
-                                    writer.WriteHeader1(Filedata2);
-                                    writer.WriteHeader1("");
+                                    writer.WriteLine(Filedata2);
+                                    writer.WriteLine("");
                                 }
 
 
@@ -766,7 +763,7 @@ namespace JALRAREL
                                     comaSeparator + "Stop Time";
                                 if (ParsedData.Count > 0)
                                 {
-                                    writer.WriteHeader1(Filedata2);
+                                    writer.WriteLine(Filedata2);
                                 }
 
                                 #endregion
@@ -854,7 +851,7 @@ namespace JALRAREL
                                         {
                                         }
                                     }
-                                    writer.WriteHeader1(detailLine);
+                                    writer.WriteLine(detailLine);
                                 }
                             }
                         } //detail block end
@@ -1029,7 +1026,7 @@ namespace JALRAREL
         /// </summary>
         private void ParseBulkLogDetailRecord(string LoggingDetailRecord, ref string parseData, ref double max, ref double minvalue,
             ref double avg, ref string scale, string primaryUnit, ref bool initialize, ref UInt32 TimeOFmax, ref UInt32 TimeOfMin,
-            double Avgweightedsum, UInt32 uStartTime, ref minMaxAvgStatusInfo lastAvgValue, ref minMaxAvgStatusInfo maxStatus, 
+            double interval, UInt32 uStartTime, ref minMaxAvgStatusInfo lastAvgValue, ref minMaxAvgStatusInfo maxStatus, 
             ref minMaxAvgStatusInfo minStatus, ref minMaxAvgStatusInfo avgStatus, ref bool intializeMin, ref UInt32 TotalAvgDuration)
         {
             try
@@ -1094,7 +1091,7 @@ namespace JALRAREL
                     UInt32 min = 0;
                     UInt32 sec = 0;
                     
-                    ConvertTohms((UInt32)(uStartTime + MaxTime), ref dttime, ref hr, ref min, ref sec);
+                    ConvertTohms(uStartTime + MaxTime, ref dttime, ref hr, ref min, ref sec);
                     string strdatetime = FormatTime(FormatHrMinSec(hr), FormatHrMinSec(min), FormatHrMinSec(sec));
                     string strdate = FormatDate(dttime.Month, dttime.Day, dttime.Year);
                     parseData = parseData + strdate + " " + strdatetime + comaSeparator; ;
@@ -1228,14 +1225,14 @@ namespace JALRAREL
                     // its real length.
                     lastAvgValue.value = Avg_Value;
                     lastAvgValue.InavlidFlag = intStatus;
-                    // The average is weighted by the interval, which the caller passes as
-                    // Avgweightedsum. Only normal readings, and OPEN readings without the 7FFF raw
+                    // The average is weighted by the interval, which the caller passes
+                    // in. Only normal readings, and OPEN readings without the 7FFF raw
                     // value, add to the sum and the duration.
                     if (intStatus == 0)
                     {
                         avgStatus.InavlidFlag = 2;
-                        avg = avg + Avgweightedsum * Avg_Value;
-                        TotalAvgDuration = TotalAvgDuration + (UInt32)Avgweightedsum;
+                        avg = avg + interval * Avg_Value;
+                        TotalAvgDuration = TotalAvgDuration + (UInt32)interval;
 
                         parseData = parseData + Avg_Value_str + comaSeparator + primaryUnit + comaSeparator;
                         lastAvgValue.DecimalPlace = decimalPlace;
@@ -1248,8 +1245,8 @@ namespace JALRAREL
                         int t = Convert.ToInt32(strHexValue, RESPONSE_BASE);
                         if (t != n2sComplementMax)
                         {
-                            avg = avg + Avgweightedsum * Avg_Value;
-                            TotalAvgDuration = TotalAvgDuration + (UInt32)Avgweightedsum;
+                            avg = avg + interval * Avg_Value;
+                            TotalAvgDuration = TotalAvgDuration + (UInt32)interval;
                             parseData = parseData + Avg_Value_str + comaSeparator + primaryUnit + comaSeparator;
                             AvgUnit = "Open TC";
                             avgStatus.InavlidFlag = 2;
@@ -1366,7 +1363,7 @@ namespace JALRAREL
                     }
 
                     dttime = new DateTime(1970, 1, 1);
-                    ConvertTohms((UInt32)(uStartTime + MinTime), ref dttime, ref hr, ref min, ref sec);
+                    ConvertTohms(uStartTime + MinTime, ref dttime, ref hr, ref min, ref sec);
                     strdatetime = FormatTime(FormatHrMinSec(hr), FormatHrMinSec(min), FormatHrMinSec(sec));
                     strdate = FormatDate(dttime.Month, dttime.Day, dttime.Year);
                     parseData = parseData + strdate + " " + strdatetime + comaSeparator;

@@ -76,7 +76,7 @@ namespace JALRAREL
                 throw;
             }
         }
-        public void WriteHeader1(string data)
+        public void WriteLine(string data)
         {
            
             if (File.Exists(strFilePath) == false)
