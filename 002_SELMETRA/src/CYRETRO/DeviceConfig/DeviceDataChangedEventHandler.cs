@@ -7,4 +7,4 @@ namespace CYRETRO.DeviceConfig
     /// Signature for notifications that carry a device's ID, name and status as plain strings.
     /// </summary>
     public delegate void DeviceDataChangedEventHandler(string deviceID, string deviceName, string deviceStatus);
-}//namespace ARGENTA.DeviceConfig
+}//namespace CYRETRO.DeviceConfig

@@ -1,6 +1,0 @@
-using SELMETRA.Cyretro;
-using ARGENTA_Utilities.Config;
-
-namespace SELMETRA.FWCS
-{
-}
