@@ -50,8 +50,8 @@ namespace FWCS.FWCS
 
         int iDigMeterCount = 10;
         Random random = new Random();
-        int iNoOfRows1;
-        int iNoOfColumns1;
+        int iNoOfRows;
+        int iNoOfColumns;
 
         int currentgraphForDevice = -1;
 
@@ -168,7 +168,7 @@ namespace FWCS.FWCS
             // columns, 10 give 4 by 3, and 13 give 4 by 4. Counts from 1 to 20 are covered.
             if (iDigMeterCount >= 1 && iDigMeterCount <= 2)
             {
-                iNoOfRows1 = 1;
+                iNoOfRows = 1;
                 spcsinDevName = "    ";
                 if (iDigMeterCount == 2)
                 {
@@ -177,25 +177,25 @@ namespace FWCS.FWCS
             }
             if (iDigMeterCount >= 3 && iDigMeterCount <= 6)
             {
-                iNoOfRows1 = 2;
+                iNoOfRows = 2;
                 spcsinDevName = "    ";
                 maxLengthOFDeviceName = 30;
             }
             if (iDigMeterCount >= 7 && iDigMeterCount <= 9)
             {
-                iNoOfRows1 = 3;
+                iNoOfRows = 3;
                 spcsinDevName = "     ";
                 maxLengthOFDeviceName = 33;
             }
             if (iDigMeterCount >= 10 && iDigMeterCount <= 16)
             {
-                iNoOfRows1 = 4;
+                iNoOfRows = 4;
                 spcsinDevName = "     ";
                 maxLengthOFDeviceName = 30;
             }
             if (iDigMeterCount >= 17 && iDigMeterCount <= 20)
             {
-                iNoOfRows1 = 5;
+                iNoOfRows = 5;
                 spcsinDevName = "  ";
                 maxLengthOFDeviceName = 25;
             }
@@ -204,23 +204,23 @@ namespace FWCS.FWCS
             // least the device count. For example, 7 devices give 3 by 3 and 12 give 4 by 3.
             if (iDigMeterCount == 1)
             {
-                iNoOfColumns1 = 1;
+                iNoOfColumns = 1;
             }
 
 
             if (iDigMeterCount >= 2 && iDigMeterCount <= 4)
             {
-                iNoOfColumns1 = 2;
+                iNoOfColumns = 2;
             }
 
             if (iDigMeterCount >= 5 && iDigMeterCount <= 12)
             {
-                iNoOfColumns1 = 3;
+                iNoOfColumns = 3;
             }
 
             if (iDigMeterCount >= 13 && iDigMeterCount <= 20)
             {
-                iNoOfColumns1 = 4;
+                iNoOfColumns = 4;
             }
 
             Font l_fontVal;
@@ -230,7 +230,7 @@ namespace FWCS.FWCS
             Size l_img;
             // Only exact row and column pairs get their own fonts and icon sizes. Every other
             // shape, such as 4 by 4 or 5 by 4, falls through to the 4R4C set.
-            if (iNoOfRows1 == 1 && iNoOfColumns1 == 1)
+            if (iNoOfRows == 1 && iNoOfColumns == 1)
             {
                 l_fontVal = fontVal_1R1C;
                 l_fontNam = fontNam_1R1C;
@@ -239,7 +239,7 @@ namespace FWCS.FWCS
                 l_imgIR = imgIR_1R1C;
                 l_img = img_1R1C;
             }
-            else if (iNoOfRows1 == 1 && iNoOfColumns1 == 2)
+            else if (iNoOfRows == 1 && iNoOfColumns == 2)
             {
                 l_fontVal = fontVal_1R2C;
                 l_fontNam = fontNam_1R2C;
@@ -248,7 +248,7 @@ namespace FWCS.FWCS
                 l_imgIR = imgIR_1R2C;
                 l_img = img_1R2C;
             }
-            else if (iNoOfRows1 == 2 && iNoOfColumns1 == 2)
+            else if (iNoOfRows == 2 && iNoOfColumns == 2)
             {
                 l_fontVal = fontVal_2R2C;
                 l_fontNam = fontNam_2R2C;
@@ -257,7 +257,7 @@ namespace FWCS.FWCS
                 l_imgIR = imgIR_2R2C;
                 l_img = img_2R2C;
             }
-            else if (iNoOfRows1 == 2 && iNoOfColumns1 == 3)
+            else if (iNoOfRows == 2 && iNoOfColumns == 3)
             {
                 l_fontVal = fontVal_2R3C;
                 l_fontNam = fontNam_2R3C;
@@ -266,7 +266,7 @@ namespace FWCS.FWCS
                 l_imgIR = imgIR_2R3C;
                 l_img = img_2R3C;
             }
-            else if (iNoOfRows1 == 3 && iNoOfColumns1 == 3)
+            else if (iNoOfRows == 3 && iNoOfColumns == 3)
             {
                 l_fontVal = fontVal_3R3C;
                 l_fontNam = fontNam_3R3C;
@@ -275,7 +275,7 @@ namespace FWCS.FWCS
                 l_imgIR = imgIR_3R3C;
                 l_img = img_3R3C;
             }
-            else if (iNoOfRows1 == 4 && iNoOfColumns1 == 3)
+            else if (iNoOfRows == 4 && iNoOfColumns == 3)
             {
                 l_fontVal = fontVal_4R3C;
                 l_fontNam = fontNam_4R3C;
@@ -299,7 +299,7 @@ namespace FWCS.FWCS
 
             // A single column gets wider side margins so that one tile is not stretched across the
             // whole window.
-            if (iNoOfColumns1 > 1)
+            if (iNoOfColumns > 1)
             {
                 // Padding constants are percentages of the form size. With a width of 994, 3
                 // percent gives 29 px per side, and 10 percent gives 99 px.
@@ -319,8 +319,8 @@ namespace FWCS.FWCS
 
             // Each cell is an equal share of the space left after padding. The tile inside a cell
             // is then inset by a percentage of that cell.
-            iRectangleWidth = iWidthForMeters / iNoOfColumns1;
-            iRectangleHeight = iHeightForMeters / iNoOfRows1;
+            iRectangleWidth = iWidthForMeters / iNoOfColumns;
+            iRectangleHeight = iHeightForMeters / iNoOfRows;
 
             iMeterLeftPadding = (RECT_LEFT_PADDING * iRectangleWidth) / 100;
             iMeterRightPadding = (RECT_RIGHT_PADDING * iRectangleWidth) / 100;
@@ -344,18 +344,18 @@ namespace FWCS.FWCS
             int meterIndex = 0;
 
 
-            for (int arrDM_0 = 0; arrDM_0 < iNoOfRows1; arrDM_0++)
+            for (int row = 0; row < iNoOfRows; row++)
             {
-                for (int arrDM_1 = 0; arrDM_1 < iNoOfColumns1; arrDM_1++)
+                for (int column = 0; column < iNoOfColumns; column++)
                 {
                     Label deviceName = new Label();
 
                     deviceName.AutoSize = true;
 
-                    int tempX = iformLeftPadding + iRectangleWidth * arrDM_1 + iMeterRightPadding;
+                    int tempX = iformLeftPadding + iRectangleWidth * column + iMeterRightPadding;
                     // The device name sits 5 percent of the cell height below the cell top, which
                     // is inside the tile's top padding.
-                    int tempY = iformTopPadding + iRectangleHeight * arrDM_0 + (5 * iRectangleHeight / 100);
+                    int tempY = iformTopPadding + iRectangleHeight * row + (5 * iRectangleHeight / 100);
 
                     deviceName.Location = new Point(tempX, tempY);
                     deviceName.Font = l_fontNam;
@@ -414,11 +414,11 @@ namespace FWCS.FWCS
                     digMeter.Width = iRectangleWidth - iMeterLeftPadding - iMeterRightPadding;
                     digMeter.Visible = true;
 
-                    int tempX1 = (arrX + ((digMeter.Width + iMeterRightPadding + iMeterLeftPadding) * arrDM_1));
-                    int tempY1 = (arrY + ((digMeter.Height + iMeterBottomPadding + iMeterTopPadding) * arrDM_0));
+                    int tempX1 = (arrX + ((digMeter.Width + iMeterRightPadding + iMeterLeftPadding) * column));
+                    int tempY1 = (arrY + ((digMeter.Height + iMeterBottomPadding + iMeterTopPadding) * row));
                     // With more than two rows the tile height is capped at 30 percent of its
                     // width. For example, a 200 px wide tile is at most 60 px tall.
-                    if (iNoOfRows1 > 2)
+                    if (iNoOfRows > 2)
                     {
                         if (digMeter.Height >= (30 * digMeter.Width) / 100)
                         {
@@ -505,10 +505,10 @@ namespace FWCS.FWCS
 
 
 
-                    int lfGraphX = iformLeftPadding + iRectangleWidth * arrDM_1 + iMeterRightPadding;
+                    int lfGraphX = iformLeftPadding + iRectangleWidth * column + iMeterRightPadding;
                     // The graph link goes just below the tile, 20 percent of the way into the
                     // cell's bottom padding.
-                    int lfGraphY = iformTopPadding + iRectangleHeight * arrDM_0 + iMeterTopPadding + digMeter.Height + (20 * iMeterBottomPadding / 100);
+                    int lfGraphY = iformTopPadding + iRectangleHeight * row + iMeterTopPadding + digMeter.Height + (20 * iMeterBottomPadding / 100);
 
                     liveGraph.Location = new Point(lfGraphX, lfGraphY);
                     liveGraph.Font = l_fontGraph;
@@ -826,8 +826,8 @@ namespace FWCS.FWCS
 
             // Separator lines are drawn only between cells. For example, 3 columns give 2 vertical
             // lines and 4 rows give 3 horizontal lines.
-            int vertOffset = iNoOfRows1 - 1;
-            int horzOffset = iNoOfColumns1 - 1;
+            int vertOffset = iNoOfRows - 1;
+            int horzOffset = iNoOfColumns - 1;
             int x = iformLeftPadding + iRectangleWidth;
             int y = iformTopPadding + iRectangleHeight;
             for (int counter = 0; counter < horzOffset; counter++)
@@ -844,7 +844,7 @@ namespace FWCS.FWCS
                 point2.X = (x) + (iRectangleWidth * counter);
                 // The vertical lines run the full grid height, which is the cell height times the
                 // row count.
-                point2.Y = iformTopPadding + (iRectangleHeight * iNoOfRows1);
+                point2.Y = iformTopPadding + (iRectangleHeight * iNoOfRows);
                 graphicsObj.DrawLine(MyPen, point1, point2);
                 graphicsObj.Dispose();
                 MyPen.Dispose();
@@ -860,7 +860,7 @@ namespace FWCS.FWCS
                 point1.X = iformLeftPadding;
                 point1.Y = (y) + (iRectangleHeight * counter);
                 System.Drawing.Point point2 = new System.Drawing.Point();
-                point2.X = iformLeftPadding + (iRectangleWidth * (iNoOfColumns1));
+                point2.X = iformLeftPadding + (iRectangleWidth * (iNoOfColumns));
                 point2.Y = (y) + (iRectangleHeight * counter);
                 graphicsObj.DrawLine(MyPen, point1, point2);
                 graphicsObj.Dispose();

@@ -1222,13 +1222,13 @@ namespace SELMETRA.Cyretro
                 foreach (ListViewBindedData data1 in ListViewDeviceInfo.Items)
                 {
                     data1.rowHeight = (int)itemactheight;
-                    string[] Tokensdse = data1.ConnectionImage.Split('\\');
-                    if (Tokensdse[Tokensdse.Length - 1].Equals("Connection_1.png"))
+                    string[] Tokensimg = data1.ConnectionImage.Split('\\');
+                    if (Tokensimg[Tokensimg.Length - 1].Equals("Connection_1.png"))
                     {
                         data1.status = "Disconnected";
                         data1.isChecked = true; 
                     }
-                    if (Tokensdse[Tokensdse.Length - 1].Equals("Connection_2.png"))
+                    if (Tokensimg[Tokensimg.Length - 1].Equals("Connection_2.png"))
                     {
                         data1.status = "Connected";
                         data1.isChecked = true;
@@ -2843,14 +2843,14 @@ namespace SELMETRA.Cyretro
                 // The package format version is "major.minor", for example "1.0". Major must equal
                 // the application's major, and minor must not exceed the application's minor.
                 // Malformed text is rejected through the catch.
-                string[] toktoke = PackagedFormatVersion.Split('.');// 1.0
-                int toktokA = Convert.ToInt32(toktoke[0]);
-                int toktokB = Convert.ToInt32(toktoke[1]);
-                if (myMajorNumber != toktokA)
+                string[] versionParts = PackagedFormatVersion.Split('.');// 1.0
+                int packageMajorNumber = Convert.ToInt32(versionParts[0]);
+                int packageMinorNumber = Convert.ToInt32(versionParts[1]);
+                if (myMajorNumber != packageMajorNumber)
                 {
                     return false;
                 }
-                if (toktokB > myMinorNumber)
+                if (packageMinorNumber > myMinorNumber)
                 {
                     return false;
                 }

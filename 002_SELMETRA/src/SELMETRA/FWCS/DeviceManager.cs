@@ -49,12 +49,13 @@ namespace SELMETRA.FWCS
         
         /// <summary>
         /// The three thread-status ints are cooperative stop flags. Setting one to THREAD_ABORT
-        /// makes the matching loop return at its next check: threadStatus for ThreadRawData,
-        /// thread2Status for MonitorDeviceData, thread3Status for the watchdog.
+        /// makes the matching loop return at its next check: rawDataThreadStatus for
+        /// ThreadRawData, monitorThreadStatus for MonitorDeviceData, watchDogThreadStatus for the
+        /// watchdog.
         /// </summary>
-        private int threadStatus;
-        private int thread2Status;
-        private int thread3Status;
+        private int rawDataThreadStatus;
+        private int monitorThreadStatus;
+        private int watchDogThreadStatus;
         private bool LiveDatOn;
 
         /// <summary>
@@ -264,13 +265,14 @@ namespace SELMETRA.FWCS
             try
             {
                 InitialNumberOfDeviceFound = 0;
-                thread2Status = (int)deviceThreadStatus.THREAD_ABORT;
-                threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
-                thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
+                monitorThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                 StopBulkdataParsing();
                 StopThread();
-                // Sets threadStatus back to active after StopThread has aborted it. Without this,
-                // the raw-data thread would exit at once and no replies would be processed.
+                // Sets rawDataThreadStatus back to active after StopThread has aborted it.
+                // Without this, the raw-data thread would exit at once and no replies would be
+                // processed.
                 startInternalThread();
                 serialPort.Close();
                 lock (DeviceRawDataQ)
@@ -402,7 +404,7 @@ namespace SELMETRA.FWCS
         {
             int DeviceFoundAndRetrieved = 0;
             List<string> tmpList = new List<string>();
-            thread2Status = (int)deviceThreadStatus.THREAD_ACTIVE;
+            monitorThreadStatus = (int)deviceThreadStatus.THREAD_ACTIVE;
 
             Dictionary<string, DateTime> deviceTypeCollPrvTimes = new Dictionary<string, DateTime>();
             Dictionary<string, DateTime> devicenameColPrvTimes = new Dictionary<string, DateTime>();
@@ -415,7 +417,7 @@ namespace SELMETRA.FWCS
             Boolean deviceInfoComplete = false;
             while (InitialNumberOfDeviceFound > 0)
             {
-                if (thread2Status == (int)deviceThreadStatus.THREAD_ABORT)
+                if (monitorThreadStatus == (int)deviceThreadStatus.THREAD_ABORT)
                 {
                     return;
                 }
@@ -503,7 +505,7 @@ namespace SELMETRA.FWCS
                         tmpList.Sort();
                         for (int cnt = 0; cnt < tmpList.Count(); cnt++)
                         {
-                            if (thread2Status == (int)deviceThreadStatus.THREAD_ABORT)
+                            if (monitorThreadStatus == (int)deviceThreadStatus.THREAD_ABORT)
                             {
                                 break;
                             }
@@ -871,9 +873,9 @@ namespace SELMETRA.FWCS
         private Dictionary<string, Device> SortByKye(Dictionary<string, Device> dvlist)
         {
             Dictionary<string, Device> sortedList = new Dictionary<string, Device>();
-            List<string> desKey = dvlist.Keys.ToList();
-            desKey.Sort();
-            foreach(string key in desKey)
+            List<string> sortedKeys = dvlist.Keys.ToList();
+            sortedKeys.Sort();
+            foreach(string key in sortedKeys)
             {
                 sortedList.Add(key, dvlist[key]);
             }
@@ -1066,7 +1068,7 @@ namespace SELMETRA.FWCS
             try
             {
                 powerOffDevice();
-                thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
+                watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
             }
             catch (Exception)
             { }
@@ -1588,9 +1590,9 @@ namespace SELMETRA.FWCS
                 blnBulkDataTransferIsinProgress = false;
                 DeviceUpGradeIsinProgress = false;
                 StopBulkdataParsing();
-                thread2Status = (int)deviceThreadStatus.THREAD_ABORT;
-                threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
-                thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
+                monitorThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                 powerOffDevice();
                 serialPort.Close();
                 deviceList.Clear();
@@ -1732,7 +1734,7 @@ namespace SELMETRA.FWCS
             DeviceRawData raw = new DeviceRawData();
             int cnt = DeviceRawDataQ.Count();
             int counter = 0;
-            threadStatus = (int)deviceThreadStatus.THREAD_ACTIVE;
+            rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ACTIVE;
             DeviceRawDataProcessor DeviceRawDataProcUnit = new DeviceRawDataProcessor();
             bool chkflag = false;
             bool chkRadioupgrade = false;
@@ -1740,7 +1742,7 @@ namespace SELMETRA.FWCS
             int bulkDatacounter = 0;
             while (true)
             {
-                if (threadStatus == (int)deviceThreadStatus.THREAD_ABORT)
+                if (rawDataThreadStatus == (int)deviceThreadStatus.THREAD_ABORT)
                 {
                     return;
                 }
@@ -1888,7 +1890,7 @@ namespace SELMETRA.FWCS
                         {
                             System.Threading.Thread.Sleep(1);
                         }
-                        if (threadStatus == (int)deviceThreadStatus.THREAD_ABORT)
+                        if (rawDataThreadStatus == (int)deviceThreadStatus.THREAD_ABORT)
                         {
                             break;
                         }
@@ -2065,7 +2067,7 @@ namespace SELMETRA.FWCS
                         InitialNumberOfDeviceFound = deviceData.numberOfDevice;
                         if (InitialNumberOfDeviceFound == 0)
                         {
-                            threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                            rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                             serialPort.Close();
                         }
                         if (null != deviceCommandEvent)
@@ -2185,9 +2187,9 @@ namespace SELMETRA.FWCS
                               )
                             {
                                 InitialNumberOfDeviceFound = 0;
-                                thread2Status = (int)deviceThreadStatus.THREAD_ABORT;
-                                threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
-                                thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
+                                monitorThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                                rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                                watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                                 serialPort.Close();
                                
                             }
@@ -2469,20 +2471,20 @@ namespace SELMETRA.FWCS
         }
         /// <summary>
         /// Keeps the adapter's radio watchdog alive. It re-arms "rfdog30" every 10 s, or at the
-        /// next pass after 2 s have gone by without an OK reply. Runs until thread3Status is set to
-        /// abort.
+        /// next pass after 2 s have gone by without an OK reply. Runs until watchDogThreadStatus is
+        /// set to abort.
         /// </summary>
         private void ThreadWatachDOGpRoc()
         {
             DateTime prvTime = DateTime.Now;
-            thread3Status = (int)deviceThreadStatus.THREAD_ACTIVE;
+            watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ACTIVE;
             RFDOGcmdACK = new AckResonse();
             RFDOGcmdACK.responseStatus = DeviceCommandAck.RESPONSE_NOT_RECEIVED;
             bool refresh = false;
             RFDOGcmdACK.CMD = "rfdog";
             while (true)
             {
-                if (thread3Status == (int)deviceThreadStatus.THREAD_ABORT)
+                if (watchDogThreadStatus == (int)deviceThreadStatus.THREAD_ABORT)
                 {
                     return;
                 }
@@ -2540,10 +2542,10 @@ namespace SELMETRA.FWCS
         {
             try
             {
-                threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
-                thread2Status = (int)deviceThreadStatus.THREAD_ABORT;
-                thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
+                rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                monitorThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                 if ((rawDataProcessThread != null) && (rawDataProcessThread.IsAlive == true))
                 {
                     rawDataProcessThread.Join();
@@ -2600,7 +2602,7 @@ namespace SELMETRA.FWCS
         {
             try
             {
-                thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
+                watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                 InitialNumberOfDeviceFound = 0;
                 StopBulkdataParsing();
                 powerOffDevice();
@@ -2615,7 +2617,7 @@ namespace SELMETRA.FWCS
 
         private void startInternalThread()
         {
-            threadStatus = (int)deviceThreadStatus.THREAD_ACTIVE;
+            rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ACTIVE;
             startThreadRawdata();
         }
         private void sendDeviceUpgradeMesage(string msg)
@@ -3134,8 +3136,8 @@ namespace SELMETRA.FWCS
                 serialPort.Close();
             }
             serialPort.Close();
-            thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-            threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+            watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+            rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
             return true;
         }
         /// <summary>
@@ -3167,8 +3169,8 @@ namespace SELMETRA.FWCS
                     if (elapsedTime.Seconds > 5)
                     {
                         sendpcAdapterUpgradeMesage("No Response from PC Adapter.", true);
-                        thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                        threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                         serialPort.Close();
                         return false;
                     }
@@ -3181,8 +3183,8 @@ namespace SELMETRA.FWCS
                     if (elapsedTime.Seconds > 10)
                     {
                         sendpcAdapterUpgradeMesage("No Response from PC Adapter.", true);
-                        thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                        threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                         serialPort.Close();
                         return false;
                     }
@@ -3237,8 +3239,8 @@ namespace SELMETRA.FWCS
                         if (CheckDongleRemoved(portName) == false)
                         {
                             sendpcAdapterUpgradeMesage("PC Adapter-" + dongleID.ToString() + " is removed.", true, 0);
-                            thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                            threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                            watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                            rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                             serialPort.Close();
                             return false;
                         }
@@ -3266,8 +3268,8 @@ namespace SELMETRA.FWCS
                                 if (elapsedTime.Seconds > 5)
                                 {
                                     sendpcAdapterUpgradeMesage(" No Response from PC Adapter.", true, 0);
-                                    thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                                    threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                                    watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                                    rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                                     serialPort.Close();
                                     return false;
                                 }
@@ -3286,8 +3288,8 @@ namespace SELMETRA.FWCS
                             {
                                 ackresponse = cmdACKPCAdapterUpgrade;
                                 sendpcAdapterUpgradeMesage("Assert. Upgrade operation terminated.", true, 0);
-                                thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                                threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                                watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                                rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                                 return false;
                             }
                             uint UsedTime = (uint)cnt * 50;
@@ -3331,8 +3333,8 @@ namespace SELMETRA.FWCS
                     if (CheckDongleRemoved(portName) == false)
                     {
                         sendpcAdapterUpgradeMesage("PC Adapter-" + dongleID.ToString() + " is removed.", true, 0);
-                        thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                        threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                         serialPort.Close();
                         return false;
                     }
@@ -3341,8 +3343,8 @@ namespace SELMETRA.FWCS
                     if (elapsedTime.Seconds > 5)
                     {
                         sendpcAdapterUpgradeMesage(" Response Not received.", true, 0);
-                        thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                        threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                         serialPort.Close();
                         return false;
                     }
@@ -3350,8 +3352,8 @@ namespace SELMETRA.FWCS
                 if (cmdACKPCAdapterUpgrade.responseStatus != DeviceCommandAck.OK)
                 {
                     sendpcAdapterUpgradeMesage(" Response Not received.", true, 0);
-                    thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                    threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                    watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                    rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                     serialPort.Close();
                     return false;
                 }
@@ -3375,8 +3377,8 @@ namespace SELMETRA.FWCS
                             else
                             {
                                 sendpcAdapterUpgradeMesage("Firmware Verification Failed.", true, 0);
-                                thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                                threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                                watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                                rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                                 serialPort.Close();
                                 return false;
                             }
@@ -3396,8 +3398,8 @@ namespace SELMETRA.FWCS
                     if (CheckDongleRemoved(portName) == false)
                     {
                         sendpcAdapterUpgradeMesage("PC Adapter-" + dongleID.ToString() + " is removed.", true);
-                        thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                        threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                         serialPort.Close();
                         return false;
                     }
@@ -3407,17 +3409,17 @@ namespace SELMETRA.FWCS
                     if (elapsedTime.Seconds > 15)
                     {
                         sendDeviceUpgradeMesage(" No Response received.");
-                        thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                        threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                         serialPort.Close();
                         return false;
                     }
                 }
                 if (cmdACKPCAdapterUpgrade.responseStatus != DeviceCommandAck.OK)
                 {
-                    thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
+                    watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                     sendpcAdapterUpgradeMesage(" Response Not received.", true);
-                    threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                    rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                     serialPort.Close();
                     return false;
                 }
@@ -3448,8 +3450,8 @@ namespace SELMETRA.FWCS
                 status = false;
             }
             serialPort.Close();
-            thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-            threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+            watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+            rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
             return status;
 
         }
@@ -3542,8 +3544,8 @@ namespace SELMETRA.FWCS
                    {
                        ackresponse.responseStatus = DeviceCommandAck.DEVICE_DISCONNECTED;
                        DeviceUpGradeIsinProgress = false;
-                       thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                       threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                       watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                       rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                        serialPort.Close();
                        return false;
                    }
@@ -3634,7 +3636,7 @@ namespace SELMETRA.FWCS
                 {
                     // The raw-data loop aborting (for example, on adapter removal) also ends this
                     // send loop.
-                    if (threadStatus == (int)deviceThreadStatus.THREAD_ABORT)
+                    if (rawDataThreadStatus == (int)deviceThreadStatus.THREAD_ABORT)
                     {
                         return false;
                     }
@@ -3642,8 +3644,8 @@ namespace SELMETRA.FWCS
                     {
                         ackresponse.responseStatus = DeviceCommandAck.DEVICE_DISCONNECTED;
                         DeviceUpGradeIsinProgress = false;
-                        thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                        threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                         if (devx == 0)
                         {
                             serialPort.Close();
@@ -3668,7 +3670,7 @@ namespace SELMETRA.FWCS
                     prvTime = DateTime.Now;
                     while (CR_ResponseFlag == ResponseStatus.RESPONSE_PENDING)
                     {
-                        if (threadStatus == (int)deviceThreadStatus.THREAD_ABORT)
+                        if (rawDataThreadStatus == (int)deviceThreadStatus.THREAD_ABORT)
                         {
                             serialPort.Close();
                             return false;
@@ -3708,8 +3710,8 @@ namespace SELMETRA.FWCS
                             {
                                 sendpcAdapterUpgradeMesage(errMsg+"  Upgrade operation terminated.", true, 0);
                             }
-                        thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                        threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                         DeviceUpGradeIsinProgress = false;
                         if (devx == 0)
                         {
@@ -3769,7 +3771,7 @@ namespace SELMETRA.FWCS
                 prvTime = DateTime.Now;
                 while (CR_ResponseFlag == ResponseStatus.RESPONSE_PENDING)
                 {
-                    if (threadStatus == (int)deviceThreadStatus.THREAD_ABORT)
+                    if (rawDataThreadStatus == (int)deviceThreadStatus.THREAD_ABORT)
                     {
                         return false;
                     }
@@ -3784,7 +3786,7 @@ namespace SELMETRA.FWCS
                 prvTime = DateTime.Now;
                 while (cmdACKRadioUpgrade.responseStatus == DeviceCommandAck.RESPONSE_NOT_RECEIVED)
                 {
-                    if (threadStatus == (int)deviceThreadStatus.THREAD_ABORT)
+                    if (rawDataThreadStatus == (int)deviceThreadStatus.THREAD_ABORT)
                     {
                         return false;
                     }
@@ -3852,8 +3854,8 @@ namespace SELMETRA.FWCS
                             sendpcAdapterUpgradeMesage("Radio Upgrade Failed.", true, 0);
                         }
                         ackresponse = cmdACKPCAdapterUpgrade;
-                        thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                        threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                         return false;
                     }
                 }
@@ -4092,8 +4094,8 @@ namespace SELMETRA.FWCS
                             }
                             ackresponse = cmdACKPCAdapterUpgrade;
                             sendpcAdapterUpgradeMesage(errMsg+"  Upgrade operation terminated.", true, 0);
-                            thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                            threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                            watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                            rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                             return false;
                         }
                         uint UsedTime = (uint)cnt2 * 160;
@@ -4173,8 +4175,8 @@ namespace SELMETRA.FWCS
                     {
                         sendpcAdapterUpgradeMesage("Radio Upgrade Failed.", true, 0);
                         ackresponse = cmdACKPCAdapterUpgrade;
-                        thread3Status = (int)deviceThreadStatus.THREAD_ABORT;
-                        threadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        watchDogThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
+                        rawDataThreadStatus = (int)deviceThreadStatus.THREAD_ABORT;
                         return false;
                     }
                 }
