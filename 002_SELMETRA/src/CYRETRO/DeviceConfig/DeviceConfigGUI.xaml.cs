@@ -671,7 +671,7 @@ namespace CYRETRO.DeviceConfig
             }
             else if (batteryPercent > 50 && batteryPercent <= 75)
             {
-                batteryPercentvalue = (double)(batteryPercent / 75.0);
+                batteryPercentvalue = batteryPercent / 75.0;
                 batteryPercentvalue = batteryPercentvalue * 100;
                 if (batteryPercentvalue <= 40)
                     batteryLevel = 2;
@@ -831,31 +831,31 @@ namespace CYRETRO.DeviceConfig
                     }
 
                 bool isLoggingUpdated = false;
-                if (!((string)btnspinIntDays.Content).ToString().Trim().Equals(_OldLoggingIntervalDays))
+                if (!((string)btnspinIntDays.Content).Trim().Equals(_OldLoggingIntervalDays))
                 {
                     isLoggingUpdated = true;
-                    _OldLoggingIntervalDays = ((string)btnspinIntDays.Content).ToString().Trim();
+                    _OldLoggingIntervalDays = ((string)btnspinIntDays.Content).Trim();
                 }
 
-                if (!((string)btnspinIntmin.Content).ToString().Trim().Equals(_OldLoggingIntervalMins))
+                if (!((string)btnspinIntmin.Content).Trim().Equals(_OldLoggingIntervalMins))
                 {
                     isLoggingUpdated = true;
-                    _OldLoggingIntervalMins = ((string)btnspinIntmin.Content).ToString().Trim();
+                    _OldLoggingIntervalMins = ((string)btnspinIntmin.Content).Trim();
                 }
-                if (!((string)btnspinIntsec.Content).ToString().Trim().Equals(_OldLoggingIntervalSec))
+                if (!((string)btnspinIntsec.Content).Trim().Equals(_OldLoggingIntervalSec))
                 {
                     isLoggingUpdated = true;
-                    _OldLoggingIntervalSec = ((string)btnspinIntsec.Content).ToString().Trim();
+                    _OldLoggingIntervalSec = ((string)btnspinIntsec.Content).Trim();
                 }
-                if (!((string)btnspindurhrs.Content).ToString().Trim().Equals(_OldLoggingDurationHrs))
+                if (!((string)btnspindurhrs.Content).Trim().Equals(_OldLoggingDurationHrs))
                 {
                     isLoggingUpdated = true;
-                    _OldLoggingDurationHrs = ((string)btnspindurhrs.Content).ToString().Trim();
+                    _OldLoggingDurationHrs = ((string)btnspindurhrs.Content).Trim();
                 }
-                if (!((string)btnspinDurMin.Content).ToString().Trim().Equals(_OldLoggingDurationMins))
+                if (!((string)btnspinDurMin.Content).Trim().Equals(_OldLoggingDurationMins))
                 {
                     isLoggingUpdated = true;
-                    _OldLoggingDurationMins = ((string)btnspinDurMin.Content).ToString().Trim();
+                    _OldLoggingDurationMins = ((string)btnspinDurMin.Content).Trim();
                 }
 
                 // Interval in seconds. For example 2 min 30 s gives 150.
@@ -955,23 +955,23 @@ namespace CYRETRO.DeviceConfig
         bool VarifyChangesInLogIntervalAndDuration(ref uint Logduration, ref uint logInterval)
         {
             bool changed = false;
-            if (!((string)btnspinIntDays.Content).ToString().Trim().Equals(_OldLoggingIntervalDays))
+            if (!((string)btnspinIntDays.Content).Trim().Equals(_OldLoggingIntervalDays))
             {
                 changed = true;
             }
-            if (!((string)btnspinIntmin.Content).ToString().Trim().Equals(_OldLoggingIntervalMins))
+            if (!((string)btnspinIntmin.Content).Trim().Equals(_OldLoggingIntervalMins))
             {
                 changed = true;
             }
-            if (!((string)btnspinIntsec.Content).ToString().Trim().Equals(_OldLoggingIntervalSec))
+            if (!((string)btnspinIntsec.Content).Trim().Equals(_OldLoggingIntervalSec))
             {
                 changed = true;
             }
-            if (!((string)btnspindurhrs.Content).ToString().Trim().Equals(_OldLoggingDurationHrs))
+            if (!((string)btnspindurhrs.Content).Trim().Equals(_OldLoggingDurationHrs))
             {
                 changed = true;
             }
-            if (!((string)btnspinDurMin.Content).ToString().Trim().Equals(_OldLoggingDurationMins))
+            if (!((string)btnspinDurMin.Content).Trim().Equals(_OldLoggingDurationMins))
             {
                 changed = true;
             }
@@ -995,12 +995,12 @@ namespace CYRETRO.DeviceConfig
 
         void UpdateLogstatus()
         {
-            _OldLoggingDurationMins = ((string)btnspinDurMin.Content).ToString().Trim();
-            _OldLoggingDurationHrs = ((string)btnspindurhrs.Content).ToString().Trim();
+            _OldLoggingDurationMins = ((string)btnspinDurMin.Content).Trim();
+            _OldLoggingDurationHrs = ((string)btnspindurhrs.Content).Trim();
 
-            _OldLoggingIntervalSec = ((string)btnspinIntsec.Content).ToString().Trim();
-            _OldLoggingIntervalMins = ((string)btnspinIntmin.Content).ToString().Trim();
-            _OldLoggingIntervalDays = ((string)btnspinIntDays.Content).ToString().Trim();
+            _OldLoggingIntervalSec = ((string)btnspinIntsec.Content).Trim();
+            _OldLoggingIntervalMins = ((string)btnspinIntmin.Content).Trim();
+            _OldLoggingIntervalDays = ((string)btnspinIntDays.Content).Trim();
         }
         /// <summary>
         /// Each character becomes unpadded uppercase hex. "\n" gives "A", so the output cannot be

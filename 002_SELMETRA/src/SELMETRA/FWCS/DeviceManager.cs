@@ -3599,7 +3599,7 @@ namespace SELMETRA.FWCS
                        // 16-byte records give 160 hex digits and rec "50". cnt2 then skips the
                        // records consumed.
                        string payload = GetPayLoad(hexFiles, cnt2, ref size, ref rec);
-                       cnt2 = cnt2 + (int)size - 1;
+                       cnt2 = cnt2 + size - 1;
                        payload =  addressPrefix + rec + payload;
                        sendPackets.Add(payload);
                        UInt32 len1 = Convert.ToUInt32(address, 16);
